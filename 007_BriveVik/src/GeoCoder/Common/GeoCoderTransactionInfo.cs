@@ -1,0 +1,10 @@
+namespace BriveVik.GeoCoder.Common
+{
+    /// <summary>
+    /// Info-Objekt für die Geocoderabfragen (Providerabhängig)
+    /// </summary>
+    public class GeoCoderTransactionInfo
+    {
+        public int AvalibleTransactions { get; set; }
+    }
+}
