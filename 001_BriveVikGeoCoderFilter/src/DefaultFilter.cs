@@ -140,6 +140,8 @@ namespace BriveVik.GeoCoder.Filter
 
       XElement filterElement = new XElement("filter",
         new XAttribute("name", this.Name));
+      // Read back by SetConfiguration, so a switched-off rule stays off after loading.
+      filterElement.Add(new XElement("useFilter", new XAttribute("value", this.UseFilter)));
 
       XElement eParameters = new XElement("parameters");
 

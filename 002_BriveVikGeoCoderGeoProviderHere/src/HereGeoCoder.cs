@@ -213,13 +213,13 @@ namespace BriveVik.GeoCoder.GeoProvider.Here
                             // result set.
                             if (viewItem.Result.Count() > 1)
                             {
-                                itm.GeocoderState = ResultState.MultiResults;
-                                res.State = ResultState.MultiResults;
+                                itm.GeocoderState = ResultState.AmbiguousMatch;
+                                res.State = ResultState.AmbiguousMatch;
                             }
                             else
                             {
-                                itm.GeocoderState = ResultState.Ok;
-                                res.State = ResultState.Ok;
+                                itm.GeocoderState = ResultState.ExactMatch;
+                                res.State = ResultState.ExactMatch;
                             }
                             res.Address.Street.Original = (resultItem.Location.Address.Street == null ? string.Empty : resultItem.Location.Address.Street) + " " +
                                 (resultItem.Location.Address.HouseNumber == null ? string.Empty : resultItem.Location.Address.HouseNumber);
@@ -288,23 +288,23 @@ namespace BriveVik.GeoCoder.GeoProvider.Here
             }
             else if (string.Equals(match, "state", StringComparison.InvariantCultureIgnoreCase))
             {
-                return ResultQuality.Province;
+                return ResultQuality.Region;
             }
             else if (string.Equals(match, "city", StringComparison.InvariantCultureIgnoreCase))
             {
-                return ResultQuality.AddressCity;
+                return ResultQuality.City;
             }
             else if (string.Equals(match, "district", StringComparison.InvariantCultureIgnoreCase))
             {
-                return ResultQuality.DistrictCity;
+                return ResultQuality.City;
             }
             else if (string.Equals(match, "street", StringComparison.InvariantCultureIgnoreCase))
             {
-                return ResultQuality.Street;
+                return ResultQuality.StreetAddress;
             }
             else if (string.Equals(match, "houseNumber", StringComparison.InvariantCultureIgnoreCase))
             {
-                return ResultQuality.Street;
+                return ResultQuality.StreetAddress;
             }
             else if (string.Equals(match, "postalCode", StringComparison.InvariantCultureIgnoreCase))
             {

@@ -7,7 +7,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using BriveVik.Data;
-using BriveVik.Data.Common;
 using BriveVik.DataWriter;
 using BriveVik.GeoCoder.Common;
 

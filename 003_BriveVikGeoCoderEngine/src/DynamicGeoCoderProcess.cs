@@ -1,10 +1,8 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using BriveVik.GeoCoder.Common;
-using BriveVik.GeoCoder.Common.FileReader;
 using BriveVik.GeoCoder.Filter;
 using BriveVik.GeoCoder.GeoCoderProcess;
-using BriveVik.Data.Common.DataReader;
 using BriveVik.DataWriter;
 
 namespace BriveVik.GeoCoder.Engine

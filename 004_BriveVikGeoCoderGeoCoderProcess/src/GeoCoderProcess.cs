@@ -222,7 +222,7 @@ namespace BriveVik.GeoCoder.GeoCoderProcess
 
             switch (item.State)
             {
-                case ResultState.Ambiguous:
+                case ResultState.AmbiguousMatch:
                     Statistic.AmbiguousResults++;
                     break;
                 case ResultState.Dropped:
@@ -230,13 +230,13 @@ namespace BriveVik.GeoCoder.GeoCoderProcess
                     Statistic.DroppedResults++;
                     Statistic.ErrorResults++;
                     break;
-                case ResultState.GoodMatch:
+                case ResultState.ExactMatch:
                     Statistic.GoodResults++;
                     break;
-                case ResultState.NotGoodMatch:
+                case ResultState.NoGoodResult:
                     Statistic.ErrorResults++;
                     break;
-                case ResultState.NotFound:
+                case ResultState.NoResult:
                     Statistic.ErrorResults++;
                     break;
             }
@@ -340,7 +340,10 @@ namespace BriveVik.GeoCoder.GeoCoderProcess
                             }
                             else
                             {
-                                processItems = ProcessList.GetUnSuccessfullItems();
+                                // Excluded items are not geocoded and were counted in the first
+                                // run, so the later runs leave them out.
+                                processItems = new GeoCoderItemCollection();
+                                processItems.AddRange(ProcessList.GetUnSuccessfullItems().Where(i => !i.IsExcluded));
 
                                 foreach (GeoCoderItem itm in processItems)
                                 {
@@ -350,7 +353,7 @@ namespace BriveVik.GeoCoder.GeoCoderProcess
                                     itm.IsModified = true;
 
                                     // Undoes the count that UpdateStatistic adds again for this
-                                    // item, but only if the item was already processed.
+                                    // item.
                                     Statistic.AddressProcessed--;
                                 }
                             }
@@ -393,20 +396,20 @@ namespace BriveVik.GeoCoder.GeoCoderProcess
                                 {
                                     switch (itm.State)
                                     {
-                                        case ResultState.Ambiguous:
+                                        case ResultState.AmbiguousMatch:
                                             Statistic.AmbiguousResults--;
                                             break;
                                         case ResultState.Dropped:
                                             Statistic.DroppedResults--;
                                             Statistic.ErrorResults--;
                                             break;
-                                        case ResultState.GoodMatch:
+                                        case ResultState.ExactMatch:
                                             Statistic.GoodResults--;
                                             break;
-                                        case ResultState.NotGoodMatch:
+                                        case ResultState.NoGoodResult:
                                             Statistic.ErrorResults--;
                                             break;
-                                        case ResultState.NotFound:
+                                        case ResultState.NoResult:
                                             Statistic.ErrorResults--;
                                             break;
                                     }

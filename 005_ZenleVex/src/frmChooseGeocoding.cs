@@ -22,6 +22,8 @@ namespace ZenleVex
             this.Hide();
             var wizard = new frmMain();
             wizard.ShowDialog();
+            // The program ends when the wizard closes.
+            this.Close();
         }
 
         private void btnReverseGeocoding_Click(object sender, EventArgs e)

@@ -1,19 +1,13 @@
 using BriveVik.Common;
-using BriveVik.Common.Utilities.Windows;
 using BriveVik.Common.Controls.Wizard;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO;
-using BriveVik.Common.Utilities.Configuration;
 using BriveVik.Common.Controls;
-using BriveVik.Common.Logging.ExceptionHandling;
 using BriveVik.Common.Utilities.UI_Helper;
-using BriveVik.Common.Controls.FilterAndSort;
-using CustomControls.Helper;
 using System.ComponentModel.Design;
 using System.Security.Cryptography;
-using BriveVik.Common.Controls.Grids;
 
 
 namespace BriveVik.DataWriter

@@ -1,8 +1,6 @@
 using BriveVik.Common;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Logging;
-using BriveVik.Common.Utilities.Local_Resources;
-using BriveVik.Common.Utilities.Windows;
 using BriveVik.Data.Providers.ExcelDataProvider;
 using BriveVik.DataWriter.Exceptions;
 using Microsoft.Win32;

@@ -5,7 +5,6 @@ using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using BriveVik.Common;
-using BriveVik.Common.ComponentModel;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Data;
 using BriveVik.GeoCoder.Common;
@@ -25,11 +24,12 @@ namespace ZenleVex.Pages
 
         /// <summary>
         /// Stretches each tile to the full list width so every provider fills one row. This is
-        /// skipped while the window is minimized, because the client width is not meaningful then.
+        /// skipped while the window is minimized, because the client width is not meaningful then,
+        /// and before the page belongs to a wizard (Mono scales the page while it is built).
         /// </summary>
         private void Page01_DataImport_Resize(object sender, EventArgs e)
         {
-            if (((Form)ParentWizard).WindowState != FormWindowState.Minimized)
+            if (ParentWizard != null && ((Form)ParentWizard).WindowState != FormWindowState.Minimized)
                 lstProviders.TileSize = new System.Drawing.Size(lstProviders.ClientSize.Width, lstProviders.TileSize.Height);
         }
 

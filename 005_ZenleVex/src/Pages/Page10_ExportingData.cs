@@ -101,7 +101,7 @@ namespace ZenleVex.Pages
                     GeoCoderApplication.Current.ExportDataProvider,
                     GeoCoderApplication.Current.GeoCoderProcess.IndexExtendedData,
                     GeoCoderApplication.Current.GeoCoderProcess.ProcessList.GetSuccessfullItems(),
-                    GeoCoderItemCollectionNames.Success,
+                    GeoCoderItemCollectionNames.Finished,
                     GeoCoderApplication.Current.Export.WriterOptions.Action, conn);
             }
             catch (FileAlreadyOpenedException ex)

@@ -1,0 +1,272 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using BriveVik.Common.Logging;
+using BriveVik.DataWriter;
+using BriveVik.GeoCoder.Common;
+using BriveVik.GeoCoder.Common.Address;
+using BriveVik.GeoCoder.Common.EventArgs;
+using BriveVik.GeoCoder.Common.Exceptions;
+using BriveVik.GeoCoder.Common.Result;
+using BriveVik.GeoCoder.Engine;
+using BriveVik.GeoCoder.GeoProvider.Here;
+using Xunit;
+using Settings = BriveVik.GeoCoder.Common.Properties.Settings;
+
+namespace ZenleVex.Tests
+{
+    /// <summary>
+    /// The engine: a DynamicGeoCoderProcess with HERE against the stand-in service (stubs/GeoService,
+    /// started in this process on a free port with its own data folder), then export, conflict
+    /// file, dump and update check through GeoCoderApplication.
+    /// </summary>
+    public class EngineTests : IClassFixture<EngineTests.Geocoded>
+    {
+        public class Geocoded : IDisposable
+        {
+            public string Folder = Path.Combine(Path.GetTempPath(), "EngineTests_" + Guid.NewGuid().ToString("N"));
+            public IDisposable Service;
+            public DynamicGeoCoderProcess Process;
+            public DataTable Table = new DataTable("Adressen");
+            public List<BeforeNextRunArgs> NextRuns = new List<BeforeNextRunArgs>();
+
+            public Geocoded()
+            {
+                Directory.CreateDirectory(Folder);
+                foreach (string file in new[] { "addresses.csv", "customers.csv" })
+                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), Path.Combine(Folder, file));
+                Service = StartService(Folder);
+
+                GeoCoderApplication app = GeoCoderApplication.Current;
+                app.ImportDataProvider = null;
+                app.ExportDataProvider = null;
+                Process = NewProcess("ZV-1001");
+                app.GeoCoderProcess = Process;
+                Process.GeoCoderDefinition.MaximumOfRuns = 2;
+                Process.AddressPreparation.LoadFile();
+                Process.BeforeNextRun += (s, e) => NextRuns.Add(e);
+
+                foreach (string column in new[] { "ID", "Straße", "Hausnummer", "PLZ", "Ort" })
+                    Table.Columns.Add(column);
+                Table.Rows.Add("1", "Marienplatz", "8", "80331", "München");
+                Table.Rows.Add("2", "Hauptstraße", "", "10827", "Heidelberg"); // in Berlin and Heidelberg
+                Table.Rows.Add("3", "Nirgendweg", "3", "99999", "Nirgendwo");
+                Table.Rows.Add("4", "Pariser Pl.", "3", "10117", "Berlin"); // found as "Pariser Platz" when prepared
+                AddItems(Process, Table);
+                Process.ProcessAddresses().GetAwaiter().GetResult();
+            }
+
+            public void Dispose()
+            {
+                GeoCoderApplication.Current.GeoCoderProcess = null;
+                GeoCoderApplication.Current.GeoCoderManager.SelectedGeoCoder.Clear();
+                Service.Dispose();
+                Directory.Delete(Folder, true);
+            }
+        }
+
+        readonly Geocoded m_Geocoded;
+
+        public EngineTests(Geocoded geocoded)
+        {
+            m_Geocoded = geocoded;
+        }
+
+        static IDisposable StartService(string folder)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+            Settings.Default.WebServiceUrl = $"http://localhost:{port}/";
+            Settings.Default.UpdateServiceUrl = $"http://localhost:{port}/update";
+            return GeoService.GeoServiceHost.Start(port, folder);
+        }
+
+        // HERE as the only selected geocoder, as the geocoder page and its credentials page leave it.
+        static DynamicGeoCoderProcess NewProcess(string customer)
+        {
+            GeoCoderApplication app = GeoCoderApplication.Current;
+            app.FileLoader.Initialize();
+            app.GeoCoderManager.Initialize(app.FileLoader.GeoCoder);
+            HereGeoCoder here = app.GeoCoderManager.GeoProviders.Values.OfType<HereGeoCoder>().Single();
+            here.CustomerID = customer;
+            app.GeoCoderManager.SelectedGeoCoder.Clear();
+            app.GeoCoderManager.SelectedGeoCoder.Add(here.UniqueName);
+            return new DynamicGeoCoderProcess();
+        }
+
+        // Each row becomes a work item as the geocoding page builds them.
+        static void AddItems(DynamicGeoCoderProcess process, DataTable table)
+        {
+            foreach (DataRow row in table.Rows)
+            {
+                var address = new Address { Key = row["ID"], ZIP = (string)row["PLZ"], OriginalZIP = (string)row["PLZ"], CountryName = "Deutschland", CountryISO = 276 };
+                address.Street.Original = address.Street.Name = (string)row["Straße"];
+                address.Street.Housenumber = (string)row["Hausnummer"];
+                address.City.Name = (string)row["Ort"];
+                var item = new GeoCoderItem(address);
+                process.AddressPreparation.CheckForExclusion(item);
+                process.ProcessList.WorkItems.Add(item);
+            }
+        }
+
+        static GeoCoderItem Item(GeoCoderItemCollection items, string key) => items.Single(i => (string)i.Address.Key == key);
+
+        [Fact]
+        public void ProcessAddressesFillsStatisticAndSets_SecondRunTakesUnsuccessfulItemsPrepared()
+        {
+            var process = m_Geocoded.Process;
+            var list = process.ProcessList;
+
+            // run 2 was announced for the three unsuccessful items of run 1 ...
+            var next = Assert.Single(m_Geocoded.NextRuns);
+            Assert.Equal(3, next.ItemCountNextRun);
+            // ... and asked for their prepared addresses: "Pariser Pl." was found as "Pariser Platz"
+            Assert.Equal(new[] { 1, 2, 2, 2 }, list.WorkItems.Select(i => i.Runs));
+            Assert.Equal(new[] { false, true, true, true }, list.WorkItems.Select(i => i.IsModified));
+            Assert.Equal("Pariser Platz", Item(list.WorkItems, "4").ModifiedAddress.Street.Name);
+
+            Assert.Equal(new[] { "1", "4" }, list.GetSuccessfullItems().Select(i => i.Address.Key));
+            Assert.Equal(new[] { "2" }, list.GetAmbiguousItems().Select(i => i.Address.Key));
+            Assert.Equal(new[] { "3" }, list.GetErrorItems().Select(i => i.Address.Key));
+            Assert.Empty(list.GetDroppedItems());
+            Assert.Empty(list.GetUnfinishedItems());
+            Assert.Equal(2, Item(list.WorkItems, "2").Results.Count);
+
+            var s = process.Statistic;
+            Assert.Equal((4, 4, 2, 1, 1, 0), (s.AddressCount, s.AddressProcessed, s.GoodResults, s.AmbiguousResults, s.ErrorResults, s.DroppedResults));
+            Assert.True(process.HasProcessedItems);
+        }
+
+        [Fact]
+        public async Task SingleRunDropsAUnderratedResult_LostConnectionMidRunThrows()
+        {
+            string folder = Path.Combine(m_Geocoded.Folder, "lost");
+            Directory.CreateDirectory(folder);
+            foreach (string file in new[] { "addresses.csv", "customers.csv" })
+                File.Copy(Path.Combine(m_Geocoded.Folder, file), Path.Combine(folder, file));
+            (string web, string update) = (Settings.Default.WebServiceUrl, Settings.Default.UpdateServiceUrl);
+            var service = StartService(folder);
+            var process = NewProcess("ZV-1001");
+            process.AddressPreparation.LoadFile();
+            AddItems(process, m_Geocoded.Table);
+            await process.ProcessAddresses();
+
+            // one run only: "Pariser Pl." finds just zip and city, rated 50 of 80 -> dropped
+            var dropped = Assert.Single(process.ProcessList.GetDroppedItems());
+            Assert.Equal("4", dropped.Address.Key);
+            var s = process.Statistic;
+            Assert.Equal((1, 1, 2, 1), (s.GoodResults, s.AmbiguousResults, s.ErrorResults, s.DroppedResults));
+
+            // the service goes away after the first address of the next run
+            process.ResetGeoCoderProcess();
+            AddItems(process, m_Geocoded.Table);
+            int count = 0;
+            process.BeforeProcessAddress += (sender, e) => { if (count++ == 1) service.Dispose(); };
+            try
+            {
+                await Assert.ThrowsAsync<ConnectionLostException>(() => process.ProcessAddresses());
+                Assert.Equal(1, process.ProcessList.WorkItems.Count(i => i.IsProcessed));
+            }
+            finally
+            {
+                // the unfinished job of the lost service must not be reused
+                ((HereGeoCoder)process.GeoCoderDefinition.CurrentGeoCoder).JobID = null;
+                (Settings.Default.WebServiceUrl, Settings.Default.UpdateServiceUrl) = (web, update);
+            }
+        }
+
+        [Fact]
+        public void ExportWritesTheSetsAndTheStatisticThroughTextDataWriter()
+        {
+            GeoCoderApplication app = GeoCoderApplication.Current;
+            var process = app.GeoCoderProcess;
+            var export = app.Export;
+            DataColumnCollection columns = m_Geocoded.Table.Columns;
+            (export.IDColumn, export.StreetColumn, export.HousenumberColumn, export.PLZColumn, export.CityColumn) =
+                (columns["ID"], columns["Straße"], columns["Hausnummer"], columns["PLZ"], columns["Ort"]);
+            app.Duration = "00:00:05";
+
+            var writer = new TextDataWriter();
+            foreach (string set in new[] { "Finished", "Ambiguous", "Unfinished", "Statistic" })
+                writer.FileList[set] = Path.Combine(m_Geocoded.Folder, set + ".csv");
+            var unfinished = new GeoCoderItemCollection();
+            unfinished.AddRange(process.ProcessList.GetErrorItems().Union(process.ProcessList.GetDroppedItems()));
+
+            export.ExportData(writer, process.IndexExtendedData, process.ProcessList.GetSuccessfullItems(), GeoCoderItemCollectionNames.Finished, DataWriterMethod.None, null);
+            export.ExportData(writer, process.IndexExtendedData, process.ProcessList.GetAmbiguousItems(), GeoCoderItemCollectionNames.Ambiguous, DataWriterMethod.None, null);
+            export.ExportData(writer, process.IndexExtendedData, unfinished, GeoCoderItemCollectionNames.Unfinished, DataWriterMethod.None, null);
+            Assert.True(export.ExportStatistic(writer, process.Statistic, app.GetFilterSettings(), app.Duration, app.GetUsedGeoCoder(), app.GetUsedCredits(), null));
+
+            string[] Lines(string set) => File.ReadAllLines(Path.Combine(m_Geocoded.Folder, set + ".csv"));
+            string[] finished = Lines("Finished");
+            Assert.StartsWith("ID;Straße;Hausnummer;PLZ;Ort;Geo_Straße;Geo_PLZ;Geo_Ort;Lat_Display;Lon_Display", finished[0]);
+            Assert.Contains("Rating_Straße", finished[0]);
+            Assert.StartsWith("1;Marienplatz;8;80331;München;Marienplatz 8;80331;München;48", finished[1]);
+            Assert.StartsWith("4;Pariser Pl.;3;10117;Berlin;Pariser Platz 3;10117;Berlin;52", finished[2]);
+            Assert.Equal(3, finished.Length);
+            // both candidates of the ambiguous item, under its key
+            Assert.Equal(new[] { "2", "2" }, Lines("Ambiguous").Skip(1).Select(l => l.Split(';')[0]));
+            string[] notFound = Lines("Unfinished");
+            Assert.Contains("Nicht_gefunden;Verworfen", notFound[0]);
+            Assert.StartsWith("3;Nirgendweg;3;99999;Nirgendwo", Assert.Single(notFound.Skip(1)));
+
+            // run 1 asked for four addresses, run 2 for three
+            string[] statistic = Lines("Statistic");
+            foreach (string row in new[] { "Gesamtanzahl:;4", "Adressen geocodiert:;2", "Adressen mehrdeutig:;1", "Verwendete Geocoder:;HERE (Online)",
+                "Verwendete Credits:;7", "Laufzeit:;00:00:05", "Straße:;30 %", "Schwellenwert:;80 %" })
+                Assert.Contains(row, statistic);
+        }
+
+        [Fact]
+        public void ConflictFileReadsBackAndDumpIsWritten()
+        {
+            GeoCoderApplication app = GeoCoderApplication.Current;
+            string file = Path.Combine(m_Geocoded.Folder, "Konflikte.ltconflict");
+            app.SerializeGeoCoderConflictFile(file);
+
+            var read = new GeoCoderItemCollection();
+            read.DeSerialize(XElement.Load(file));
+            var written = app.GeoCoderProcess.ProcessList.WorkItems;
+            Assert.Equal(written.Select(i => i.Address.Key), read.Select(i => i.Address.Key));
+            Assert.Equal(written.Select(i => i.State), read.Select(i => i.State));
+            Assert.Equal(written.SelectMany(i => i.Results).Select(r => (r.Latitude, r.Longitude, r.Address.ZIP, r.State)),
+                read.SelectMany(i => i.Results).Select(r => (r.Latitude, r.Longitude, r.Address.ZIP, r.State)));
+            Assert.All(read, i => Assert.True(i.IsProcessed));
+
+            string dumps = Path.Combine(m_Geocoded.Folder, "dump");
+            Directory.CreateDirectory(dumps);
+            app.Debug.FilePath = dumps;
+            app.Debug.CreateDump();
+            XElement dump = XElement.Load(Assert.Single(Directory.GetFiles(dumps, "Dump_ZenleVex_3_*.ltdmp")));
+            Assert.Equal(4, dump.Descendants("adress").Count());
+            Assert.Equal("HERE (Online)", dump.Descendants("geocoder").Single().Element("caption").Value);
+        }
+
+        [Fact]
+        public void UpdateCheckFindsOnlyANewerServicePack()
+        {
+            var version = GeoCoderApplication.Current.Version;
+            // the service pack of the running program, as the about box shows it
+            int current = FileVersionInfo.GetVersionInfo(LogFileTraceListener.ExecutablePath).FileBuildPart;
+            string update = Path.Combine(m_Geocoded.Folder, "update.json");
+
+            File.WriteAllText(update, "{\"ServicePack\": " + (current + 1) + ", \"DownloadUrl\": \"http://localhost/ZenleVex_SP.zip\"}");
+            version.Check();
+            Assert.True(version.HasUpdate);
+            Assert.Equal(((current + 1).ToString(), "http://localhost/ZenleVex_SP.zip"), (version.NewServicePack, version.DownloadUrl));
+
+            File.WriteAllText(update, "{\"ServicePack\": " + current + ", \"DownloadUrl\": \"http://localhost/ZenleVex_SP.zip\"}");
+            version.Check();
+            Assert.False(version.HasUpdate);
+        }
+    }
+}

@@ -1,0 +1,315 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Windows.Forms;
+using BriveVik.Common.Controls.Wizard;
+using BriveVik.Data.Providers.TextDataProvider;
+using BriveVik.GeoCoder.Common;
+using BriveVik.GeoCoder.Common.Result;
+using BriveVik.GeoCoder.Engine;
+using ZenleVex.Pages;
+using Xunit;
+
+namespace ZenleVex.Tests
+{
+    /// <summary>
+    /// The wizard as frmMain builds it, driven page by page like a user (behind the licence page),
+    /// importing a text file and geocoding with HERE against the stand-in service.
+    /// </summary>
+    public class WizardTests : IDisposable
+    {
+        private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "WizardTests_" + Guid.NewGuid().ToString("N"));
+        private readonly List<string> m_Messages = new List<string>();
+        private Func<string, DialogResult> m_Answer = title => DialogResult.Yes;
+        private frmMain m_Wizard;
+
+        public WizardTests()
+        {
+            Directory.CreateDirectory(m_Dir);
+            File.WriteAllText(Path.Combine(m_Dir, "adressen.csv"),
+                "ID;Straße;PLZ;Ort\r\n1;Platz der Republik 1;11011;Berlin\r\n2;Hauptstraße;10827;Heidelberg\r\n" +
+                "3;Nirgendweg 3;99999;Nirgendwo\r\n4;Marienplatz 8;80331;München\r\n");
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(m_Dir, true);
+        }
+
+        /// <summary>
+        /// Runs the test body on an STA thread with a WinForms synchronization context, as the
+        /// program's UI thread; the stand-in service runs meanwhile.
+        /// </summary>
+        private void Run(Action body)
+        {
+            Exception error = null;
+            var thread = new Thread(() =>
+            {
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+                BriveVik.GeoCoder.Common.Properties.Settings.Default.WebServiceUrl = $"http://localhost:{port}/";
+                using (GeoService.GeoServiceHost.Start(port, AppDomain.CurrentDomain.BaseDirectory))
+                {
+                    SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                    try
+                    {
+                        body();
+                    }
+                    catch (Exception ex)
+                    {
+                        error = ex;
+                    }
+                    finally
+                    {
+                        if (m_Wizard != null)
+                        {
+                            m_Wizard.Close();
+                            m_Wizard.Dispose();
+                        }
+                    }
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+            if (error != null)
+                throw new Exception(error.Message, error);
+        }
+
+        /// <summary>
+        /// Opens the wizard; message boxes are answered by m_Answer and their titles recorded.
+        /// </summary>
+        private void Open(bool behindLicensePage = true)
+        {
+            GeoCoderApplication.Current.ImportDataProvider = new TextDataProvider { Filename = Path.Combine(m_Dir, "adressen.csv") };
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.DialogResult == DialogResult.None).ToArray())
+                {
+                    m_Messages.Add(box.Text);
+                    box.DialogResult = m_Answer(box.Text);
+                }
+            };
+            timer.Start();
+            m_Wizard = new frmMain();
+            if (behindLicensePage)
+                m_Wizard.Pages.RemoveAll(p => p is Page00_License);
+            m_Wizard.Show();
+            Pump(() => Current != null);
+        }
+
+        private WizardPage Current
+        {
+            get { return m_Wizard.Pages.FirstOrDefault(p => p.Parent != null); }
+        }
+
+        private void Pump(Func<bool> done)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!done())
+            {
+                Assert.True(watch.ElapsedMilliseconds < 30000, "Zeitüberschreitung auf " + Current?.Name + "; Meldungen: " + string.Join(", ", m_Messages));
+                Application.DoEvents();
+                Thread.Sleep(10);
+            }
+        }
+
+        private static T Find<T>(Control parent, string name) where T : Control
+        {
+            return FindAll(parent).OfType<T>().First(c => c.Name == name);
+        }
+
+        private static IEnumerable<Control> FindAll(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(c => new[] { c }.Concat(FindAll(c)));
+        }
+
+        /// <summary>
+        /// Presses Next until the page of type T shows (Next may complete asynchronously).
+        /// </summary>
+        private T NextTo<T>() where T : WizardPage
+        {
+            while (!(Current is T))
+            {
+                WizardPage page = Current;
+                m_Wizard.GoNext();
+                Pump(() => Current != page);
+            }
+            return (T)Current;
+        }
+
+        /// <summary>
+        /// Geocoder choice, customer ID, text import: up to the column page.
+        /// </summary>
+        private Page02_AssignColumns OpenAtColumns()
+        {
+            Open();
+            m_Wizard.GoNext();
+            Find<TextBox>(Current, "txtCustomerID").Text = "ZV-1001";
+            m_Wizard.GoNext();
+            foreach (ListViewItem item in Find<ListView>(Current, "lstProviders").Items)
+                item.Selected = item.Text == "Textdatei";
+            return NextTo<Page02_AssignColumns>();
+        }
+
+        private Page05_Geocoding Geocode()
+        {
+            var page = NextTo<Page05_Geocoding>();
+            Find<Button>(page, "btnStart").PerformClick();
+            Pump(() => m_Wizard.NextButton.Enabled);
+            return page;
+        }
+
+        private static GeoCoderItem Item(object key)
+        {
+            return GeoCoderApplication.Current.GeoCoderProcess.ProcessList.WorkItems.Cast<GeoCoderItem>().Single(i => Equals(i.Address.Key, key));
+        }
+
+        [Fact]
+        public void License_WrongKeyIsRefused()
+        {
+            Run(() =>
+            {
+                Open(behindLicensePage: false);
+                var page = Assert.IsType<Page00_License>(Current);
+                Find<TextBox>(page, "txtLicenseKey").Text = "ZV-4D757374-31-12345";
+                m_Wizard.GoNext();
+
+                Assert.Same(page, Current);
+                Assert.Equal(new[] { "Ungültige Lizenz" }, m_Messages);
+                Assert.False(GeoCoderApplication.Current.License.IsGeocoderLicensed());
+            });
+        }
+
+        [Fact]
+        public void AssignColumns_PreselectsByName_StoresAssignment_NeedsZipOrCity()
+        {
+            Run(() =>
+            {
+                var page = OpenAtColumns();
+                var combos = new[] { "cboID", "cboStreet", "cboHouseNumber", "cboZIP", "cboCity", "cboCountry" }.Select(n => Find<ComboBox>(page, n)).ToArray();
+                Assert.Equal(new object[] { "ID", "Straße", "", "PLZ", "Ort", "" }, combos.Select(c => c.SelectedItem));
+                Assert.Equal("Deutschland", Find<ComboBox>(page, "cboCountryDefault").SelectedItem);
+
+                combos[3].SelectedItem = "";
+                combos[4].SelectedItem = "";
+                m_Wizard.GoNext();
+                Assert.Same(page, Current);
+                Assert.Equal(new[] { "Spaltenzuweisung" }, m_Messages);
+
+                combos[4].SelectedItem = "Ort";
+                NextTo<Page05_Geocoding>();
+                GeoCoderApplication app = GeoCoderApplication.Current;
+                Assert.Equal(("ID", "Straße", null, null, "Ort", "Deutschland"), (app.IDColumn, app.StreetColumn, app.HouseNumberColumn, app.PLZColumn, app.CityColumn, app.CountryDefault));
+                Assert.Same(app.ImportDataProvider.Table, app.DataSource);
+                Assert.Same(app.DataSource.Columns["Straße"], app.Export.StreetColumn);
+                Assert.Null(app.Export.PLZColumn);
+            });
+        }
+
+        [Fact]
+        public void Criteria_WeightsMustTotal100()
+        {
+            Run(() =>
+            {
+                OpenAtColumns();
+                var geocoding = NextTo<Page05_Geocoding>();
+                Find<Button>(geocoding, "btnFilter").PerformClick();
+                var criteria = Assert.IsType<Page04_Filter>(Current);
+                NumericUpDown weight = FindAll(criteria).OfType<NumericUpDown>().First(n => n.Name != "numTotalPercent");
+                weight.Value += 1;
+                m_Wizard.GoNext();
+                Assert.Same(criteria, Current);
+                Assert.Equal(new[] { "Fehler" }, m_Messages);
+
+                weight.Value -= 1;
+                m_Answer = title => DialogResult.No;
+                m_Wizard.GoNext();
+                Assert.Same(geocoding, Current);
+                Assert.DoesNotContain(criteria, m_Wizard.Pages);
+            });
+        }
+
+        [Fact]
+        public void Geocoding_TurnsImportedRowsIntoGeocodedItems()
+        {
+            Run(() =>
+            {
+                OpenAtColumns();
+                Assert.False(m_Wizard.NextButton.Enabled && Current is Page05_Geocoding);
+                Geocode();
+
+                Assert.Equal(4, GeoCoderApplication.Current.GeoCoderProcess.ProcessList.WorkItems.Count);
+                GeoCoderItem berlin = Item("1");
+                Assert.Equal(("Platz der Republik", "1", "11011"), (berlin.Address.Street.Name, berlin.Address.Street.Housenumber, berlin.Address.ZIP));
+                Assert.Equal(ResultState.ExactMatch, berlin.State);
+                Assert.Equal(52.51862, berlin.Results[0].Latitude, 5);
+                Assert.Equal(ResultState.ExactMatch, Item("4").State);
+                Assert.Equal(ResultState.NoResult, Item("3").State);
+                Assert.Equal(4, GeoCoderApplication.Current.GeoCoderProcess.Statistic.AddressProcessed);
+                Assert.NotEqual("", GeoCoderApplication.Current.Duration);
+            });
+        }
+
+        [Fact]
+        public void ConflictResolution_ResolvesMarkedCandidate_MovesCounts()
+        {
+            Run(() =>
+            {
+                OpenAtColumns();
+                Geocode();
+                var statistic = GeoCoderApplication.Current.GeoCoderProcess.Statistic;
+                int ambiguous = statistic.AmbiguousResults;
+                Assert.Equal(ResultState.AmbiguousMatch, Item("2").State);
+
+                var conflicts = NextTo<Page07_ConflictResolution>();
+                ListView candidates = Find<ListView>(conflicts, "lvConflicts");
+                Assert.Equal(2, candidates.Items.Count);
+                Result chosen = Item("2").Results[1];
+                candidates.Items[1].Selected = true;
+                NextTo<Page08_DataExport>();
+
+                Assert.Contains("Speichern", m_Messages);
+                Assert.Equal(ResultState.ExactMatch, Item("2").State);
+                Assert.Same(chosen, Assert.Single(Item("2").Results));
+                Assert.Equal((ambiguous - 1, 1), (statistic.AmbiguousResults, statistic.ConflictResolutiuonResults));
+            });
+        }
+
+        [Fact]
+        public void Export_WritesTheChosenSets()
+        {
+            Run(() =>
+            {
+                OpenAtColumns();
+                Geocode();
+                var export = NextTo<Page08_DataExport>();
+                foreach (ListViewItem item in Find<ListView>(export, "lstExportProviders").Items)
+                    item.Selected = item.Text == "Textdatei";
+                m_Wizard.GoNext();
+                string file = Path.Combine(m_Dir, "ergebnis.csv");
+                FindAll(Current).OfType<TextBox>().First().Text = file;
+
+                var options = NextTo<Page09_DataExportOptions>();
+                foreach (CheckBox set in FindAll(Find<GroupBox>(options, "grpSets")).OfType<CheckBox>())
+                    set.Checked = set.Name == "chkFinished" || set.Name == "chkStatistic";
+                NextTo<Page10_ExportingData>();
+                Pump(() => m_Wizard.PanelBottom.Controls["btnNewGeoCoding"].Enabled);
+
+                Assert.Equal(new[] { "ergebnis.csv", "ergebnis_Statistik.csv" }, Directory.GetFiles(m_Dir, "ergebnis*").Select(Path.GetFileName).OrderBy(f => f));
+                string[] finished = File.ReadAllLines(file);
+                Assert.Equal(3, finished.Length);
+                Assert.Contains(finished, l => l.StartsWith("1;") && l.Contains("52"));
+                Assert.True(GeoCoderApplication.Current.GeoCoderProcess.IsResultExported);
+            });
+        }
+    }
+}
