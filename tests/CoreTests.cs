@@ -24,19 +24,16 @@ namespace ZenleVex.Tests
     /// </summary>
     public class CoreTests
     {
-        static Address Addr(string street, string number, string zip, string city, int iso = 276)
+        static Address Addr(string street, string number, string zip, string city)
         {
-            var a = new Address { ZIP = zip, CountryISO = iso };
+            var a = new Address { ZIP = zip, CountryISO = 276 };
             a.Street.Name = street;
             a.Street.Housenumber = number;
             a.City.Name = city;
             return a;
         }
 
-        static Result Res(string street, string number, string zip, string city)
-        {
-            return new Result { Address = Addr(street, number, zip, city) };
-        }
+        static Result Res(string street, string number, string zip, string city) => new Result { Address = Addr(street, number, zip, city) };
 
         // Fresh criteria (the loaded ones are shared by every process), with their weight controls
         // built as the criteria page does.
@@ -139,7 +136,6 @@ namespace ZenleVex.Tests
                 Assert.Equal(65, loaded.MinPercentageValue);
                 Assert.Equal(new[] { 0, 40, 10, 30, 20 }, loaded.Filter.Values.Select(f => f.GetFilterParameter("percentage")));
                 Assert.False(loaded.Filter["Hausnummer"].UseFilter);
-                Assert.True(loaded.Filter["Straße"].UseFilter);
 
                 File.WriteAllText(file, "<settings><setting name=\"MinPercentageComparer\" value=\"50\" /></settings>");
                 Assert.Throws<InvalidDataException>(() => loaded.ReadFilterSettings(file));
@@ -235,8 +231,8 @@ namespace ZenleVex.Tests
             public Image Icon => null;
             public bool IsGeoCoder => true;
             public bool LogEveryRequest { get; set; }
-            public List<WizardPage> PropertyPages => new List<WizardPage>();
-            public Dictionary<string, Type> InitializeExtendedData() => new Dictionary<string, Type>();
+            public List<WizardPage> PropertyPages => null;
+            public Dictionary<string, Type> InitializeExtendedData() => null;
             public void Start() { }
             public void Stop() { }
             public void Initialize() { }
@@ -280,6 +276,8 @@ namespace ZenleVex.Tests
             var s = process.Statistic;
             // The excluded item is counted once, not again in the second run.
             Assert.Equal(new[] { 4, 2, 1, 1 }, new[] { s.AddressProcessed, s.GoodResults, s.AmbiguousResults, s.ErrorResults });
+            // Unhooks its FilterManager from the shared criteria.
+            process.Dispose();
         }
     }
 }

@@ -9,12 +9,12 @@ using System.Net.Sockets;
 using System.Threading.Tasks;
 using System.Xml.Linq;
 using BriveVik.Common.Logging;
+using BriveVik.Common.Registry;
 using BriveVik.DataWriter;
 using BriveVik.GeoCoder.Common;
 using BriveVik.GeoCoder.Common.Address;
 using BriveVik.GeoCoder.Common.EventArgs;
 using BriveVik.GeoCoder.Common.Exceptions;
-using BriveVik.GeoCoder.Common.Result;
 using BriveVik.GeoCoder.Engine;
 using BriveVik.GeoCoder.GeoProvider.Here;
 using Xunit;
@@ -47,7 +47,7 @@ namespace ZenleVex.Tests
                 GeoCoderApplication app = GeoCoderApplication.Current;
                 app.ImportDataProvider = null;
                 app.ExportDataProvider = null;
-                Process = NewProcess("ZV-1001");
+                Process = NewProcess();
                 app.GeoCoderProcess = Process;
                 Process.GeoCoderDefinition.MaximumOfRuns = 2;
                 Process.AddressPreparation.LoadFile();
@@ -91,13 +91,13 @@ namespace ZenleVex.Tests
         }
 
         // HERE as the only selected geocoder, as the geocoder page and its credentials page leave it.
-        static DynamicGeoCoderProcess NewProcess(string customer)
+        static DynamicGeoCoderProcess NewProcess()
         {
             GeoCoderApplication app = GeoCoderApplication.Current;
             app.FileLoader.Initialize();
             app.GeoCoderManager.Initialize(app.FileLoader.GeoCoder);
             HereGeoCoder here = app.GeoCoderManager.GeoProviders.Values.OfType<HereGeoCoder>().Single();
-            here.CustomerID = customer;
+            here.CustomerID = "ZV-1001";
             app.GeoCoderManager.SelectedGeoCoder.Clear();
             app.GeoCoderManager.SelectedGeoCoder.Add(here.UniqueName);
             return new DynamicGeoCoderProcess();
@@ -149,13 +149,9 @@ namespace ZenleVex.Tests
         [Fact]
         public async Task SingleRunDropsAUnderratedResult_LostConnectionMidRunThrows()
         {
-            string folder = Path.Combine(m_Geocoded.Folder, "lost");
-            Directory.CreateDirectory(folder);
-            foreach (string file in new[] { "addresses.csv", "customers.csv" })
-                File.Copy(Path.Combine(m_Geocoded.Folder, file), Path.Combine(folder, file));
             (string web, string update) = (Settings.Default.WebServiceUrl, Settings.Default.UpdateServiceUrl);
-            var service = StartService(folder);
-            var process = NewProcess("ZV-1001");
+            var service = StartService(m_Geocoded.Folder);
+            var process = NewProcess();
             process.AddressPreparation.LoadFile();
             AddItems(process, m_Geocoded.Table);
             await process.ProcessAddresses();
@@ -252,8 +248,13 @@ namespace ZenleVex.Tests
         }
 
         [Fact]
-        public void UpdateCheckFindsOnlyANewerServicePack()
+        public void AboutBox_LogFileHoldsTraceLines_UpdateCheckFindsOnlyANewerServicePack()
         {
+            TraceHelper.TraceInformation("Info: EngineTests " + m_Geocoded.Folder);
+            GeoCoderApplication.Current.LogFile.Flush();
+            using (var log = new StreamReader(new FileStream(GeoCoderApplication.Current.LogFile.Filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+                Assert.Contains("Info: EngineTests " + m_Geocoded.Folder, log.ReadToEnd());
+
             var version = GeoCoderApplication.Current.Version;
             // the service pack of the running program, as the about box shows it
             int current = FileVersionInfo.GetVersionInfo(LogFileTraceListener.ExecutablePath).FileBuildPart;
@@ -267,6 +268,40 @@ namespace ZenleVex.Tests
             File.WriteAllText(update, "{\"ServicePack\": " + current + ", \"DownloadUrl\": \"http://localhost/ZenleVex_SP.zip\"}");
             version.Check();
             Assert.False(version.HasUpdate);
+        }
+
+        [Fact]
+        public void ProxySettingsAreStoredWithEncryptedPasswordAndApplied()
+        {
+            IWebProxy before = WebRequest.DefaultWebProxy;
+            try
+            {
+                using (var form = new frmProxyCredentials())
+                {
+                    form.Show();
+                    form.Controls["txtAddress"].Text = "proxy.example";
+                    ((System.Windows.Forms.NumericUpDown)form.Controls["numPort"]).Value = 3128;
+                    form.Controls["txtUser"].Text = "anna";
+                    form.Controls["txtPassword"].Text = "geheim";
+                    ((System.Windows.Forms.Button)form.Controls["btnOk"]).PerformClick();
+                }
+                Assert.NotEqual("geheim", Registry.ReadValue("Proxy", "Password", "geheim"));
+
+                WebRequest.DefaultWebProxy = null;
+                frmProxyCredentials.LoadProxySettings();
+                var proxy = Assert.IsType<WebProxy>(WebRequest.DefaultWebProxy);
+                var credentials = (NetworkCredential)proxy.Credentials;
+                Assert.Equal(("http://proxy.example:3128/", "anna", "geheim"), (proxy.Address.ToString(), credentials.UserName, credentials.Password));
+                using (var form = new frmProxyCredentials())
+                    Assert.Equal("geheim", form.Controls["txtPassword"].Text);
+            }
+            finally
+            {
+                // without an address nothing is applied at the next start
+                foreach (string name in new[] { "Address", "User", "Password" })
+                    Registry.WriteValue("Proxy", name, "");
+                WebRequest.DefaultWebProxy = before;
+            }
         }
     }
 }

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using BriveVik.Common.Controls.Wizard;
@@ -27,6 +28,7 @@ namespace ZenleVex.Tests
         private readonly List<string> m_Messages = new List<string>();
         private Func<string, DialogResult> m_Answer = title => DialogResult.Yes;
         private frmMain m_Wizard;
+        private System.Windows.Forms.Timer m_Timer;
 
         public WizardTests()
         {
@@ -57,6 +59,11 @@ namespace ZenleVex.Tests
                 BriveVik.GeoCoder.Common.Properties.Settings.Default.WebServiceUrl = $"http://localhost:{port}/";
                 using (GeoService.GeoServiceHost.Start(port, AppDomain.CurrentDomain.BaseDirectory))
                 {
+                    // Mono's WindowsFormsSynchronizationContext posts to the thread that used WinForms
+                    // first; this thread is the program's UI thread now.
+                    var invoker = new Control();
+                    invoker.CreateControl();
+                    typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, invoker);
                     SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                     try
                     {
@@ -73,6 +80,7 @@ namespace ZenleVex.Tests
                             m_Wizard.Close();
                             m_Wizard.Dispose();
                         }
+                        m_Timer?.Dispose();
                     }
                 }
             });
@@ -89,8 +97,8 @@ namespace ZenleVex.Tests
         private void Open(bool behindLicensePage = true)
         {
             GeoCoderApplication.Current.ImportDataProvider = new TextDataProvider { Filename = Path.Combine(m_Dir, "adressen.csv") };
-            var timer = new System.Windows.Forms.Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
+            m_Timer = new System.Windows.Forms.Timer { Interval = 50 };
+            m_Timer.Tick += (s, e) =>
             {
                 foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.DialogResult == DialogResult.None).ToArray())
                 {
@@ -98,7 +106,7 @@ namespace ZenleVex.Tests
                     box.DialogResult = m_Answer(box.Text);
                 }
             };
-            timer.Start();
+            m_Timer.Start();
             m_Wizard = new frmMain();
             if (behindLicensePage)
                 m_Wizard.Pages.RemoveAll(p => p is Page00_License);

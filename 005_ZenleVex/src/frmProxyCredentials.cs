@@ -13,10 +13,10 @@ namespace ZenleVex
     /// </summary>
     public class frmProxyCredentials : Form
     {
-        private TextBox txtAddress = new TextBox();
-        private NumericUpDown numPort = new NumericUpDown();
-        private TextBox txtUser = new TextBox();
-        private TextBox txtPassword = new TextBox();
+        private TextBox txtAddress = new TextBox { Name = "txtAddress" };
+        private NumericUpDown numPort = new NumericUpDown { Name = "numPort" };
+        private TextBox txtUser = new TextBox { Name = "txtUser" };
+        private TextBox txtPassword = new TextBox { Name = "txtPassword" };
 
         public frmProxyCredentials()
         {
@@ -35,7 +35,7 @@ namespace ZenleVex
             AddRow(2, "Benutzer:", txtUser);
             AddRow(3, "Passwort:", txtPassword);
 
-            Button btnOk = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(160, 135) };
+            Button btnOk = new Button { Name = "btnOk", Text = "OK", DialogResult = DialogResult.OK, Location = new Point(160, 135) };
             Button btnCancel = new Button { Text = "Abbrechen", DialogResult = DialogResult.Cancel, Location = new Point(245, 135) };
             btnOk.Click += btnOk_Click;
             Controls.Add(btnOk);

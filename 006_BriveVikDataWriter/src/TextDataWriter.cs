@@ -18,7 +18,7 @@ namespace BriveVik.DataWriter
     /// of each item collection under the keys Export reads ("Finished", "Ambiguous", "Unfinished",
     /// "Dropped", "Statistic", "NotProcessed"), as chosen on the export page.
     /// </summary>
-    public class TextDataWriter : IDataWriter
+    public class TextDataWriter : IDataWriter, IFileBasedDataWriter
     {
         private List<WizardPage> m_Pages;
 
@@ -42,6 +42,15 @@ namespace BriveVik.DataWriter
         public string TableName { get; set; }
 
         public Hashtable FileList { get; private set; }
+
+        /// <summary>
+        /// The file of the geocoded addresses ("Finished"), the one Page10 opens.
+        /// </summary>
+        public string Filename
+        {
+            get { return (string)FileList["Finished"]; }
+            set { FileList["Finished"] = value; }
+        }
 
         public char Separator { get; set; }
 

@@ -54,7 +54,7 @@ namespace BriveVik.GeoCoder.Filter
         {
             Label lbl = new Label();
             lbl.Text = text;
-            lbl.Size = new System.Drawing.Size(200, 13);
+            lbl.AutoSize = true;
             lbl.Location = new System.Drawing.Point(20, top + 3);
             Controls.Add(lbl);
 
@@ -62,7 +62,7 @@ namespace BriveVik.GeoCoder.Filter
             num.Minimum = 0;
             num.Maximum = 100;
             num.Size = new System.Drawing.Size(50, 20);
-            num.Location = new System.Drawing.Point(230, top);
+            num.Location = new System.Drawing.Point(250, top);
             num.ValueChanged += (s, e) =>
             {
                 if (!m_Updating)

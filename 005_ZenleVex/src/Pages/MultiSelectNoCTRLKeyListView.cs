@@ -12,33 +12,39 @@ namespace ZenleVex.Pages
     /// </summary>
     public class MultiSelectNoCTRLKeyListView : ListView
     {
-        /// <summary>
-        /// The selection before the current mouse press; changes made while the left button is
-        /// down are not recorded.
-        /// </summary>
         private List<ListViewItem> m_Selection = new List<ListViewItem>();
+        private bool m_Clicking;
 
         protected override void OnSelectedIndexChanged(EventArgs e)
         {
-            if ((Control.MouseButtons & MouseButtons.Left) == 0)
+            // Changes the list makes itself during a click are not kept; the click is applied in
+            // OnMouseUp to the selection from before it.
+            if (!m_Clicking && (Control.MouseButtons & MouseButtons.Left) == 0)
             {
                 m_Selection = SelectedItems.Cast<ListViewItem>().ToList();
             }
             base.OnSelectedIndexChanged(e);
         }
 
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            m_Clicking = e.Button == MouseButtons.Left;
+            base.OnMouseDown(e);
+        }
+
         protected override void OnMouseUp(MouseEventArgs e)
         {
             ListViewItem item = GetItemAt(e.X, e.Y);
-            if (e.Button == MouseButtons.Left && item != null && Control.ModifierKeys == Keys.None)
+            if (m_Clicking && item != null && Control.ModifierKeys == Keys.None)
             {
                 bool select = !m_Selection.Contains(item);
                 foreach (ListViewItem other in Items)
                 {
                     other.Selected = other == item ? select : MultiSelect && m_Selection.Contains(other);
                 }
-                m_Selection = SelectedItems.Cast<ListViewItem>().ToList();
             }
+            m_Clicking = false;
+            m_Selection = SelectedItems.Cast<ListViewItem>().ToList();
             base.OnMouseUp(e);
         }
     }
