@@ -75,11 +75,8 @@ namespace ZenleVex.Tests
                     }
                     finally
                     {
-                        if (m_Wizard != null)
-                        {
-                            m_Wizard.Close();
-                            m_Wizard.Dispose();
-                        }
+                        // Hidden, not disposed: the geocoder's page is shared by all wizards.
+                        m_Wizard?.Hide();
                         m_Timer?.Dispose();
                     }
                 }
