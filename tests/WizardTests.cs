@@ -29,6 +29,8 @@ namespace ZenleVex.Tests
         private Func<string, DialogResult> m_Answer = title => DialogResult.Yes;
         private frmMain m_Wizard;
         private System.Windows.Forms.Timer m_Timer;
+        private IDisposable m_Service;
+        private int m_Port;
 
         public WizardTests()
         {
@@ -54,31 +56,31 @@ namespace ZenleVex.Tests
             {
                 var probe = new TcpListener(IPAddress.Loopback, 0);
                 probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                m_Port = ((IPEndPoint)probe.LocalEndpoint).Port;
                 probe.Stop();
-                BriveVik.GeoCoder.Common.Properties.Settings.Default.WebServiceUrl = $"http://localhost:{port}/";
-                using (GeoService.GeoServiceHost.Start(port, AppDomain.CurrentDomain.BaseDirectory))
+                BriveVik.GeoCoder.Common.Properties.Settings.Default.WebServiceUrl = $"http://localhost:{m_Port}/";
+                StartService();
+
+                // Mono's WindowsFormsSynchronizationContext posts to the thread that used WinForms
+                // first; this thread is the program's UI thread now.
+                var invoker = new Control();
+                invoker.CreateControl();
+                typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, invoker);
+                SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                try
                 {
-                    // Mono's WindowsFormsSynchronizationContext posts to the thread that used WinForms
-                    // first; this thread is the program's UI thread now.
-                    var invoker = new Control();
-                    invoker.CreateControl();
-                    typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, invoker);
-                    SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
-                    try
-                    {
-                        body();
-                    }
-                    catch (Exception ex)
-                    {
-                        error = ex;
-                    }
-                    finally
-                    {
-                        // Hidden, not disposed: the geocoder's page is shared by all wizards.
-                        m_Wizard?.Hide();
-                        m_Timer?.Dispose();
-                    }
+                    body();
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                }
+                finally
+                {
+                    // Hidden, not disposed: the geocoder's page is shared by all wizards.
+                    m_Wizard?.Hide();
+                    m_Timer?.Dispose();
+                    m_Service.Dispose();
                 }
             });
             thread.SetApartmentState(ApartmentState.STA);
@@ -86,6 +88,11 @@ namespace ZenleVex.Tests
             thread.Join();
             if (error != null)
                 throw new Exception(error.Message, error);
+        }
+
+        private void StartService()
+        {
+            m_Service = GeoService.GeoServiceHost.Start(m_Port, AppDomain.CurrentDomain.BaseDirectory);
         }
 
         /// <summary>
@@ -244,12 +251,19 @@ namespace ZenleVex.Tests
         }
 
         [Fact]
-        public void Geocoding_TurnsImportedRowsIntoGeocodedItems()
+        public void Geocoding_TurnsImportedRowsIntoGeocodedItems_LostConnectionIsReported()
         {
             Run(() =>
             {
                 OpenAtColumns();
-                Assert.False(m_Wizard.NextButton.Enabled && Current is Page05_Geocoding);
+                var page = NextTo<Page05_Geocoding>();
+                m_Service.Dispose();
+                Find<Button>(page, "btnStart").PerformClick();
+                Pump(() => m_Messages.Count > 0);
+                Assert.Equal(new[] { "Verbindung verloren" }, m_Messages);
+                Assert.False(m_Wizard.NextButton.Enabled);
+
+                StartService();
                 Geocode();
 
                 Assert.Equal(4, GeoCoderApplication.Current.GeoCoderProcess.ProcessList.WorkItems.Count);

@@ -11,9 +11,9 @@ namespace BriveVik.DataWriter
         Update,
         /// <summary>The combined export of the successful items.</summary>
         Replace,
-        /// <summary>Excel: insert into a new sheet.</summary>
-        Insert,
-        /// <summary>Access: create a new table.</summary>
-        DetailsCreateNew,
+        /// <summary>Excel: insert into a new sheet, the export into new tables (None).</summary>
+        Insert = None,
+        /// <summary>Access: create a new table, the export into new tables (None).</summary>
+        DetailsCreateNew = None,
     }
 }

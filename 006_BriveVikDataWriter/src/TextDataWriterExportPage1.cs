@@ -27,6 +27,7 @@ namespace BriveVik.DataWriter
         private readonly Button btnBrowse = new Button();
         private readonly ComboBox cboSeparator = new ComboBox();
         private readonly ComboBox cboEncoding = new ComboBox();
+        private string m_ChosenFile;
 
         public TextDataWriterExportPage1(TextDataWriter writer)
         {
@@ -61,7 +62,14 @@ namespace BriveVik.DataWriter
 
         private void TextDataWriterExportPage1_PageActivating(object sender, EventArgs e)
         {
-            txtFilename.Text = (string)m_Writer.FileList["Finished"];
+            string file = (string)m_Writer.FileList["Finished"];
+            // Page08 hands over the imported file when it is a text file too: the results are
+            // proposed beside it, not over it.
+            if (!string.IsNullOrEmpty(file) && file != m_ChosenFile)
+            {
+                file = Path.Combine(Path.GetDirectoryName(file), Path.GetFileNameWithoutExtension(file) + "_Ergebnis" + Path.GetExtension(file));
+            }
+            txtFilename.Text = file;
             cboSeparator.SelectedIndex = Math.Max(Array.IndexOf(DelimitedText.Separators, m_Writer.Separator), 0);
             cboEncoding.SelectedIndex = Math.Max(Array.IndexOf(DelimitedText.CodePages, m_Writer.Encoding.CodePage), 0);
             ValidatePage(true);
@@ -84,6 +92,7 @@ namespace BriveVik.DataWriter
             m_Writer.Separator = DelimitedText.Separators[cboSeparator.SelectedIndex];
             m_Writer.Encoding = Encoding.GetEncoding(DelimitedText.CodePages[cboEncoding.SelectedIndex]);
             m_Writer.FileList["Finished"] = file;
+            m_ChosenFile = file;
             for (int i = 0; i < Suffixes.GetLength(0); i++)
             {
                 m_Writer.FileList[Suffixes[i, 0]] = Path.Combine(Path.GetDirectoryName(file), Path.GetFileNameWithoutExtension(file) + "_" + Suffixes[i, 1] + Path.GetExtension(file));

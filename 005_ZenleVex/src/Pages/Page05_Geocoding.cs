@@ -135,6 +135,9 @@ namespace ZenleVex.Pages
         private async void btnStart_Click(object sender, EventArgs e)
         {
             var process = Process;
+            // A further run takes the unsuccessful items again with their prepared addresses; the
+            // user is asked before it (BeforeNextRun).
+            ((BriveVik.GeoCoder.GeoCoderProcess.SingleGeoCoderProcess)process).GeoCoderDefinition.MaximumOfRuns = 2;
             UpdateButtons(true);
             m_FirstPass = true;
             process.Progress += Process_Progress;

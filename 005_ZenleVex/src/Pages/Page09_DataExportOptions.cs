@@ -61,9 +61,11 @@ namespace ZenleVex.Pages
                 txtTableNames[i].Text = tableNames[i];
             }
 
-            // The source can only be updated when the export goes to the format it came from.
-            rbUpdate.Enabled = string.Equals(GeoCoderApplication.Current.ImportDataProvider.Title,
-                GeoCoderApplication.Current.ExportDataProvider.Title, StringComparison.InvariantCultureIgnoreCase);
+            // The source can only be updated when the export goes to the format it came from; text
+            // files and the clipboard are written anew as a whole, so only tables can be updated.
+            IDataWriter writer = GeoCoderApplication.Current.ExportDataProvider;
+            rbUpdate.Enabled = !(writer is TextDataWriter) && !(writer is ClipboardDataWriter)
+                && string.Equals(GeoCoderApplication.Current.ImportDataProvider.Title, writer.Title, StringComparison.InvariantCultureIgnoreCase);
             rbUpdate.Checked = rbUpdate.Enabled && export.WriterOptions.Action == DataWriterMethod.Update;
             rbNewTables.Checked = !rbUpdate.Checked;
             chkCombinedExport.Checked = export.WriterOptions.UseCombinedExport;
