@@ -246,6 +246,14 @@ namespace BriveVik.Common.Controls.Wizard
             target.ParentWizard = this;
             m_CurrentPage = target;
 
+            if (target.Dock != DockStyle.Fill)
+            {
+                // A page is shown at least at its designed size: the dialog grows when it needs more room.
+                Size more = target.Size - m_PanelContent.ClientSize;
+                if (more.Width > 0 || more.Height > 0)
+                    ClientSize += new Size(Math.Max(0, more.Width), Math.Max(0, more.Height));
+            }
+
             m_PanelContent.SuspendLayout();
             m_PanelContent.Controls.Clear();
             target.Dock = DockStyle.Fill;
