@@ -13,8 +13,11 @@ using BriveVik.Data.Providers.TextDataProvider;
 using BriveVik.GeoCoder.Common;
 using BriveVik.GeoCoder.Common.Result;
 using BriveVik.GeoCoder.Engine;
+using BriveVik.Helper.Tetris;
 using ZenleVex.Pages;
 using Xunit;
+using Registry = BriveVik.Common.Registry.Registry;
+using Settings = BriveVik.GeoCoder.Common.Properties.Settings;
 
 namespace ZenleVex.Tests
 {
@@ -26,6 +29,7 @@ namespace ZenleVex.Tests
     {
         private readonly string m_Dir = Path.Combine(Path.GetTempPath(), "WizardTests_" + Guid.NewGuid().ToString("N"));
         private readonly List<string> m_Messages = new List<string>();
+        private readonly List<string> m_Texts = new List<string>();
         private Func<string, DialogResult> m_Answer = title => DialogResult.Yes;
         private frmMain m_Wizard;
         private System.Windows.Forms.Timer m_Timer;
@@ -78,7 +82,8 @@ namespace ZenleVex.Tests
                 finally
                 {
                     // Hidden, not disposed: the geocoder's page is shared by all wizards.
-                    m_Wizard?.Hide();
+                    if (m_Wizard?.IsDisposed == false)
+                        m_Wizard.Hide();
                     m_Timer?.Dispose();
                     m_Service.Dispose();
                 }
@@ -90,27 +95,36 @@ namespace ZenleVex.Tests
                 throw new Exception(error.Message, error);
         }
 
-        private void StartService()
+        private void StartService(string folder = null)
         {
-            m_Service = GeoService.GeoServiceHost.Start(m_Port, AppDomain.CurrentDomain.BaseDirectory);
+            m_Service = GeoService.GeoServiceHost.Start(m_Port, folder ?? AppDomain.CurrentDomain.BaseDirectory);
         }
 
         /// <summary>
-        /// Opens the wizard; message boxes are answered by m_Answer and their titles recorded.
+        /// Message boxes are answered by m_Answer, their titles recorded in m_Messages, their texts in m_Texts.
         /// </summary>
-        private void Open(bool behindLicensePage = true)
+        private void Answer()
         {
-            GeoCoderApplication.Current.ImportDataProvider = new TextDataProvider { Filename = Path.Combine(m_Dir, "adressen.csv") };
             m_Timer = new System.Windows.Forms.Timer { Interval = 50 };
             m_Timer.Tick += (s, e) =>
             {
                 foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm" && f.DialogResult == DialogResult.None).ToArray())
                 {
                     m_Messages.Add(box.Text);
+                    m_Texts.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
                     box.DialogResult = m_Answer(box.Text);
                 }
             };
             m_Timer.Start();
+        }
+
+        /// <summary>
+        /// Opens the wizard; message boxes are answered (see Answer).
+        /// </summary>
+        private void Open(bool behindLicensePage = true)
+        {
+            GeoCoderApplication.Current.ImportDataProvider = new TextDataProvider { Filename = Path.Combine(m_Dir, "adressen.csv") };
+            Answer();
             m_Wizard = new frmMain();
             if (behindLicensePage)
                 m_Wizard.Pages.RemoveAll(p => p is Page00_License);
@@ -328,6 +342,135 @@ namespace ZenleVex.Tests
                 Assert.Equal(3, finished.Length);
                 Assert.Contains(finished, l => l.StartsWith("1;") && l.Contains("52"));
                 Assert.True(GeoCoderApplication.Current.GeoCoderProcess.IsResultExported);
+            });
+        }
+
+        [Fact]
+        public void Chooser_ReverseGeocodingIsNotSupported()
+        {
+            Run(() =>
+            {
+                Answer();
+                using (var chooser = new frmChooseGeocoding())
+                {
+                    chooser.Show();
+                    Find<Button>(chooser, "btnReverseGeocoding").PerformClick();
+                    Assert.True(chooser.Visible);
+                }
+                Assert.Equal(new[] { "Wird zur Zeit nicht unterstützt!" }, m_Texts);
+            });
+        }
+
+        [Fact]
+        public void Statistic_ShowsTheCountsAndTheDuration()
+        {
+            Run(() =>
+            {
+                OpenAtColumns();
+                Geocode();
+                // distinct counts (the run gives 4, 4, 2, 1, 1, 0, 0, 0), so no row can show another's
+                var s = GeoCoderApplication.Current.GeoCoderProcess.Statistic;
+                (s.AddressCount, s.ErrorResults, s.DroppedResults, s.NotProcessed) = (9, 3, 5, 6);
+                var page = NextTo<Page06_GeocoderStatistic>();
+                string[] texts = Find<TableLayoutPanel>(page, "tlpStatistic").Controls.Cast<Control>().Select(c => c.Text).ToArray();
+                Assert.Equal(new[]
+                {
+                    "Anzahl Datensätze:", "9", "Bearbeitete Datensätze:", "4", "Eindeutig geocodiert:", "2", "Mehrdeutige Adressen:", "1",
+                    "Fehlerhafte Geocodierung:", "3", "davon verworfen:", "5", "Manuell aufgelöst:", "0", "Nicht bearbeitet:", "6",
+                    "Dauer:", GeoCoderApplication.Current.Duration
+                }, texts);
+                Assert.Matches(@"^\d\d:\d\d:\d\d$", texts.Last());
+            });
+        }
+
+        [Fact]
+        public void Keys_CtrlUpDownTogglesInternalSettings_Ctrl0OpensOneTetris()
+        {
+            Run(() =>
+            {
+                Open();
+                MethodInfo onKeyDown = typeof(Control).GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance);
+                Action<Keys> press = keys => onKeyDown.Invoke(m_Wizard, new object[] { new KeyEventArgs(keys) });
+                Control brasaTro = m_Wizard.PanelBottom.Controls["btnBrasaTro"];
+                Assert.False(brasaTro.Visible);
+                press(Keys.Control | Keys.Up);
+                Assert.True(brasaTro.Visible);
+                press(Keys.Control | Keys.Down);
+                Assert.False(brasaTro.Visible);
+
+                press(Keys.D0);
+                Assert.Empty(Application.OpenForms.OfType<EasterEggTetris>());
+                press(Keys.Control | Keys.NumPad0);
+                Form tetris = Assert.Single(Application.OpenForms.OfType<EasterEggTetris>());
+                Assert.True(tetris.Visible);
+                Assert.Equal("Tetris", tetris.Text);
+                press(Keys.Control | Keys.D0);
+                Assert.Same(tetris, Assert.Single(Application.OpenForms.OfType<EasterEggTetris>()));
+
+                // once closed, Ctrl+0 opens a fresh one
+                tetris.Close();
+                press(Keys.Control | Keys.D0);
+                Form again = Assert.Single(Application.OpenForms.OfType<EasterEggTetris>());
+                Assert.NotSame(tetris, again);
+                again.Close();
+            });
+        }
+
+        [Fact]
+        public void Closing_UnexportedResultAsksFirst()
+        {
+            Run(() =>
+            {
+                OpenAtColumns();
+                Geocode();
+                m_Messages.Clear();
+                m_Answer = title => DialogResult.No;
+                m_Wizard.Close();
+                Assert.Equal(new[] { "Warnung" }, m_Messages);
+                Assert.True(m_Wizard.Visible);
+
+                m_Answer = title => DialogResult.Yes;
+                m_Wizard.Close();
+                Assert.Equal(2, m_Messages.Count);
+                Assert.False(m_Wizard.Visible);
+            });
+        }
+
+        [Fact]
+        public void Start_AnnouncesANewerServicePack_LoadsCountries_NamesMissingFiles()
+        {
+            Run(() =>
+            {
+                string folder = Path.Combine(m_Dir, "service");
+                Directory.CreateDirectory(folder);
+                foreach (string file in new[] { "addresses.csv", "customers.csv" })
+                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), Path.Combine(folder, file));
+                int newer = FileVersionInfo.GetVersionInfo(BriveVik.Common.Logging.LogFileTraceListener.ExecutablePath).FileBuildPart + 1;
+                File.WriteAllText(Path.Combine(folder, "update.json"), "{\"ServicePack\": " + newer + ", \"DownloadUrl\": \"http://localhost/ZenleVex_SP.zip\"}");
+                m_Service.Dispose();
+                StartService(folder);
+                (int autoUpdate, string url) = (Registry.ReadValue("UpdateService", "AutoUpdate", -1), Settings.Default.UpdateServiceUrl);
+                var countries = GeoCoderApplication.Current.CountryManager;
+                ((System.Collections.IList)countries.GetType().GetField("m_Countries", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(countries)).Clear();
+                try
+                {
+                    Registry.WriteValue("UpdateService", "AutoUpdate", 1);
+                    Settings.Default.UpdateServiceUrl = $"http://localhost:{m_Port}/update";
+                    Open();
+                    Assert.Contains("Neues ServicePack verfügbar (" + newer + ")", m_Wizard.Text);
+                    Assert.Equal("Germany", countries.GetItem(276)?.Names["en"]);
+                    Assert.Empty(m_Messages);
+                }
+                finally
+                {
+                    Registry.WriteValue("UpdateService", "AutoUpdate", autoUpdate);
+                    Settings.Default.UpdateServiceUrl = url;
+                }
+
+                string empty = Directory.CreateDirectory(Path.Combine(m_Dir, "leer")).FullName;
+                string warning = Miscellaneous.CheckRequiredFiles(empty);
+                Assert.Contains("\nCountries.xml\nAddressSpecialCaseDefinition.xml\n", warning);
+                Assert.Equal("", Miscellaneous.CheckRequiredFiles(Application.StartupPath));
             });
         }
     }
