@@ -50,20 +50,5 @@ namespace BriveVik.Common.TypeConverter
             }
             return base.ConvertTo(context, culture, value, destinationType);
         }
-
-        public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
-        {
-            return true;
-        }
-
-        public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)
-        {
-            return true;
-        }
-
-        public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
-        {
-            return new StandardValuesCollection(m_Values);
-        }
     }
 }
