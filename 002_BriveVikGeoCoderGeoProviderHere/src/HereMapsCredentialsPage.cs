@@ -43,7 +43,7 @@ namespace BriveVik.GeoCoder.GeoProvider.Here
             // An ID already entered wins over the one of the licence
             if (string.IsNullOrEmpty(txtCustomerID.Text))
             {
-                txtCustomerID.Text = !string.IsNullOrEmpty(GeoCoder.CustomerID) ? GeoCoder.CustomerID : new GeoCoderLincenseInfo().CustomerID;
+                txtCustomerID.Text = new GeoCoderLincenseInfo().CustomerID;
             }
         }
 

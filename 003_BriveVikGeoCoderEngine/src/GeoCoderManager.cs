@@ -34,16 +34,13 @@ namespace BriveVik.GeoCoder.Engine
         }
 
         /// <summary>
-        /// Null for an unknown or empty key.
+        /// Null for an unknown key.
         /// </summary>
         public IGeoCoder GetGeoProvider(string uniqueName)
         {
             IGeoCoder geoCoder;
-            if (uniqueName != null && m_GeoProviders.TryGetValue(uniqueName, out geoCoder))
-            {
-                return geoCoder;
-            }
-            return null;
+            m_GeoProviders.TryGetValue(uniqueName, out geoCoder);
+            return geoCoder;
         }
 
         /// <summary>
@@ -70,7 +67,7 @@ namespace BriveVik.GeoCoder.Engine
         /// </summary>
         public override string ToString()
         {
-            return string.Join(", ", m_SelectedGeoCoder.Select(key => GetGeoProvider(key) == null ? key : GetGeoProvider(key).Name));
+            return string.Join(", ", m_SelectedGeoCoder.Select(key => GetGeoProvider(key)?.Name ?? key));
         }
     }
 }

@@ -62,7 +62,7 @@ namespace BriveVik.DataWriter
 
         private void TextDataWriterExportPage1_PageActivating(object sender, EventArgs e)
         {
-            string file = (string)m_Writer.FileList["Finished"];
+            string file = m_Writer.Filename;
             // Page08 hands over the imported file when it is a text file too: the results are
             // proposed beside it, not over it.
             if (!string.IsNullOrEmpty(file) && file != m_ChosenFile)
@@ -91,7 +91,7 @@ namespace BriveVik.DataWriter
             string file = txtFilename.Text.Trim();
             m_Writer.Separator = DelimitedText.Separators[cboSeparator.SelectedIndex];
             m_Writer.Encoding = Encoding.GetEncoding(DelimitedText.CodePages[cboEncoding.SelectedIndex]);
-            m_Writer.FileList["Finished"] = file;
+            m_Writer.Filename = file;
             m_ChosenFile = file;
             for (int i = 0; i < Suffixes.GetLength(0); i++)
             {

@@ -55,8 +55,8 @@ namespace GeoService
 
     internal class Job
     {
-        public string Customer, Type;
-        public int Count, Requests;
+        public string Customer;
+        public int Requests;
         public bool Finished;
     }
 
@@ -164,8 +164,8 @@ namespace GeoService
             {
                 case "POST job/create":
                     customer = Customer(query);
-                    string type = Type(query);
-                    if (!int.TryParse(Value(query, "count"), out int count))
+                    Type(query);
+                    if (!int.TryParse(Value(query, "count"), out _))
                     {
                         throw new ServiceError(400, "Ungültige Anzahl");
                     }
@@ -174,7 +174,7 @@ namespace GeoService
                         throw new ServiceError(402, "Das Anfragevolumen des Kunden ist aufgebraucht.");
                     }
                     Guid id = Guid.NewGuid();
-                    m_Jobs[id] = new Job { Customer = customer, Type = type, Count = count };
+                    m_Jobs[id] = new Job { Customer = customer };
                     return new { JobId = id };
                 case "GET geocode":
                     customer = Customer(query);
@@ -226,14 +226,13 @@ namespace GeoService
             return customer;
         }
 
-        private static string Type(Dictionary<string, string> query)
+        private static void Type(Dictionary<string, string> query)
         {
             string type = Value(query, "type");
             if (!string.Equals(type, "HereOnline", StringComparison.OrdinalIgnoreCase))
             {
                 throw new ServiceError(400, "Unbekannter Geocoder: " + type);
             }
-            return type;
         }
 
         private Job OpenJob(Dictionary<string, string> query)

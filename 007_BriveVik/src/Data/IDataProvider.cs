@@ -32,8 +32,6 @@ namespace BriveVik.Data
         /// </summary>
         List<WizardPage> PropertyPages { get; }
 
-        string TableName { get; set; }
-
         /// <summary>
         /// The rows of the chosen table; null while CanRetrieveData is false.
         /// </summary>

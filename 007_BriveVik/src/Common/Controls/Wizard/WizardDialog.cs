@@ -59,7 +59,6 @@ namespace BriveVik.Common.Controls.Wizard
         private WizardPage m_CurrentPage;
         private Image m_CaptionImage;
         private bool m_ApplyPageImage = true;
-        private string m_Title = "";
 
         public event EventHandler Cancel;
         public event CancelEventHandler Finish;
@@ -179,8 +178,8 @@ namespace BriveVik.Common.Controls.Wizard
         /// </summary>
         public string Title
         {
-            get { return m_Title; }
-            set { m_Title = value; Text = value; }
+            get { return Text; }
+            set { Text = value; }
         }
 
         public int GetPageIndex(WizardPage page)

@@ -14,10 +14,6 @@ namespace BriveVik.Common.Utilities.UI_Helper
     {
         private Form m_Control;
 
-        public WindowState()
-        {
-        }
-
         public WindowState(IContainer container)
         {
             container.Add(this);
@@ -31,17 +27,9 @@ namespace BriveVik.Common.Utilities.UI_Helper
             get { return m_Control; }
             set
             {
-                if (m_Control != null)
-                {
-                    m_Control.Load -= Control_Load;
-                    m_Control.FormClosing -= Control_FormClosing;
-                }
                 m_Control = value;
-                if (m_Control != null)
-                {
-                    m_Control.Load += Control_Load;
-                    m_Control.FormClosing += Control_FormClosing;
-                }
+                m_Control.Load += Control_Load;
+                m_Control.FormClosing += Control_FormClosing;
             }
         }
 

@@ -72,7 +72,6 @@ namespace BriveVik.Data.Providers.AccessDataProvider
 
         private OleDbConnection Open()
         {
-            CheckFile();
             string ext = Path.GetExtension(Filename).ToLowerInvariant();
             string format = ext == ".mdb" ? JetConnectionString : AceConnectionString;
             var conn = new OleDbConnection(string.Format(format, Filename, "Read"));

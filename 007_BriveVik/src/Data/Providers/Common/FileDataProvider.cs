@@ -1,4 +1,3 @@
-using System.IO;
 using BriveVik.Common.Controls.Wizard;
 
 namespace BriveVik.Data.Providers.Common
@@ -33,14 +32,6 @@ namespace BriveVik.Data.Providers.Common
         protected override WizardPage CreateSourcePage()
         {
             return new FileSourcePage(this);
-        }
-
-        protected void CheckFile()
-        {
-            if (!File.Exists(Filename))
-            {
-                throw new FileNotFoundException(string.Format("Die Datei \"{0}\" wurde nicht gefunden.", Filename), Filename);
-            }
         }
     }
 }

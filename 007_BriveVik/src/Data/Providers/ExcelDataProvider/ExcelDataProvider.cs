@@ -76,7 +76,6 @@ namespace BriveVik.Data.Providers.ExcelDataProvider
         /// </summary>
         private OleDbConnection Open()
         {
-            CheckFile();
             string ext = Path.GetExtension(Filename).ToLowerInvariant();
             string conStr;
             if (ext == ".xlsx" || ext == ".xlsb" || ext == ".xlsm")

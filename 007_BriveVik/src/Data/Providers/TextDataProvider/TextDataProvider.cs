@@ -63,7 +63,6 @@ namespace BriveVik.Data.Providers.TextDataProvider
 
         protected override DataTable LoadTable()
         {
-            CheckFile();
             using (var reader = new StreamReader(Filename, Encoding, true))
             {
                 return DelimitedText.Read(reader, Separator);

@@ -36,8 +36,8 @@ namespace BriveVik.Data.Providers.TextDataProvider
 
         protected override void ApplySettings()
         {
-            Provider.Separator = DelimitedText.Separators[Math.Max(cboSeparator.SelectedIndex, 0)];
-            Provider.Encoding = Encoding.GetEncoding(DelimitedText.CodePages[Math.Max(cboEncoding.SelectedIndex, 0)]);
+            Provider.Separator = DelimitedText.Separators[cboSeparator.SelectedIndex];
+            Provider.Encoding = Encoding.GetEncoding(DelimitedText.CodePages[cboEncoding.SelectedIndex]);
             base.ApplySettings();
         }
 

@@ -3,8 +3,8 @@ using System.ComponentModel;
 namespace BriveVik.Common.Utilities.UI_Helper.MRUList
 {
     /// <summary>
-    /// Designer component of a most-recently-used list (e.g. of file names) kept in the registry
-    /// below the section SubKey.
+    /// Designer component of a most-recently-used list of file names: only the settings the export
+    /// pages' designer code sets; no list is kept.
     /// </summary>
     public class MRUList : Component
     {
