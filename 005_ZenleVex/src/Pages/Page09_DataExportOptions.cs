@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using System.Linq;
 using System.Windows.Forms;
 using BriveVik.Common.Controls.Wizard;
 using BriveVik.Common.Logging;
@@ -82,13 +81,6 @@ namespace ZenleVex.Pages
 
         private void Page09_DataExportOptions_NextPressed(object sender, CancelEventArgs e)
         {
-            if (!chkSets.Any(c => c.Checked))
-            {
-                MessageBox.Show(this, "Bitte wählen Sie mindestens eine Datenmenge für den Export aus.", "Exportoptionen", MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                e.Cancel = true;
-                return;
-            }
-
             Export export = GeoCoderApplication.Current.Export;
             DataWriterOption writerOptions = export.WriterOptions;
             if (rbUpdate.Checked)
