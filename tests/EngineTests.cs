@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using System.Xml.Linq;
 using BriveVik.Common.Logging;
 using BriveVik.Common.Registry;
+using BriveVik.Data.Providers.TextDataProvider;
 using BriveVik.DataWriter;
 using BriveVik.GeoCoder.Common;
 using BriveVik.GeoCoder.Common.Address;
@@ -36,6 +37,7 @@ namespace ZenleVex.Tests
             public DynamicGeoCoderProcess Process;
             public DataTable Table = new DataTable("Adressen");
             public List<BeforeNextRunArgs> NextRuns = new List<BeforeNextRunArgs>();
+            public string[] Backup;
 
             public Geocoded()
             {
@@ -61,6 +63,9 @@ namespace ZenleVex.Tests
                 Table.Rows.Add("4", "Pariser Pl.", "3", "10117", "Berlin"); // found as "Pariser Platz" when prepared
                 AddItems(Process, Table);
                 Process.ProcessAddresses().GetAwaiter().GetResult();
+                // the backup file of the last run
+                var backups = new DirectoryInfo(Path.Combine(Process.Logger.BackupDir, "Evnetro+Tellerix", "ZenleVex"));
+                Backup = File.ReadAllLines(backups.GetFiles("ZenleVex_Backup_Ergebnis_*.csv", SearchOption.AllDirectories).OrderBy(f => f.LastWriteTime).Last().FullName);
             }
 
             public void Dispose()
@@ -238,20 +243,47 @@ namespace ZenleVex.Tests
                 read.SelectMany(i => i.Results).Select(r => (r.Latitude, r.Longitude, r.Address.ZIP, r.State)));
             Assert.All(read, i => Assert.True(i.IsProcessed));
 
+            // after an export of a text file whose house-number role was left unassigned, with an
+            // import provider whose table the columns page has not taken over yet
+            DataColumnCollection columns = m_Geocoded.Table.Columns;
+            (app.Export.IDColumn, app.Export.StreetColumn, app.Export.HousenumberColumn, app.Export.PLZColumn, app.Export.CityColumn) =
+                (columns["ID"], columns["Straße"], null, columns["PLZ"], columns["Ort"]);
+            var writer = new TextDataWriter();
+            writer.FileList["Finished"] = Path.Combine(m_Geocoded.Folder, "Dump_Finished.csv");
+            app.Export.ExportData(writer, app.GeoCoderProcess.IndexExtendedData, app.GeoCoderProcess.ProcessList.GetSuccessfullItems(), GeoCoderItemCollectionNames.Finished, DataWriterMethod.None, null);
+            (app.ImportDataProvider, app.DataSource, app.ExportDataProvider) = (new TextDataProvider { Filename = "adressen.csv" }, null, writer);
             string dumps = Path.Combine(m_Geocoded.Folder, "dump");
             Directory.CreateDirectory(dumps);
             app.Debug.FilePath = dumps;
-            app.Debug.CreateDump();
+            try
+            {
+                app.Debug.CreateDump();
+            }
+            finally
+            {
+                (app.ImportDataProvider, app.ExportDataProvider) = (null, null);
+            }
             XElement dump = XElement.Load(Assert.Single(Directory.GetFiles(dumps, "Dump_ZenleVex_3_*.ltdmp")));
             Assert.Equal(4, dump.Descendants("adress").Count());
             Assert.Equal("HERE (Online)", dump.Descendants("geocoder").Single().Element("caption").Value);
+            XElement options = dump.Descendants("options").Single();
+            Assert.Equal(("Straße", ""), (options.Element("col_street").Value, options.Element("col_housenumber").Value));
+        }
+
+        [Fact]
+        public void BackupRowsMatchTheHeaderWithACriterionSwitchedOff()
+        {
+            // Land is switched off, so the results carry no country rating
+            string[] header = m_Geocoded.Backup[0].Split(';');
+            var rows = m_Geocoded.Backup.Skip(1).Select(l => l.Split(';')).ToList();
+            Assert.All(rows, row => Assert.Equal((header.Length, ""), (row.Length, row[Array.IndexOf(header, "Rating_Land")])));
+            Assert.Equal("100", rows.Single(row => row[0] == "4")[Array.IndexOf(header, "Gesamtwert")]);
         }
 
         [Fact]
         public void AboutBox_LogFileHoldsTraceLines_UpdateCheckFindsOnlyANewerServicePack()
         {
             TraceHelper.TraceInformation("Info: EngineTests " + m_Geocoded.Folder);
-            GeoCoderApplication.Current.LogFile.Flush();
             using (var log = new StreamReader(new FileStream(GeoCoderApplication.Current.LogFile.Filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
                 Assert.Contains("Info: EngineTests " + m_Geocoded.Folder, log.ReadToEnd());
 

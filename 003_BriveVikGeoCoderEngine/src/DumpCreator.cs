@@ -83,9 +83,8 @@ namespace BriveVik.GeoCoder.Engine
             {
                 XElement dtaConfigImport = new XElement("import");
                 dtaConfigImport.Add(new XElement("provider", geoCoderApp.ImportDataProvider.Caption));
-                // DataSource is only read when an import provider exists; a provider without a
-                // data source would throw here.
-                dtaConfigImport.Add(new XElement("table", geoCoderApp.DataSource.TableName));
+                // Before the columns page has set DataSource the table element stays empty.
+                dtaConfigImport.Add(new XElement("table", geoCoderApp.DataSource?.TableName));
                 // The file element is added only for file-based providers, so readers must treat
                 // it as optional.
                 if (geoCoderApp.ImportDataProvider is IFileBasedDataProvider)
@@ -160,13 +159,12 @@ namespace BriveVik.GeoCoder.Engine
 
 
                 XElement exportOptions = new XElement("options");
-                // Each export column object is dereferenced for ColumnName, so every one of these
-                // columns must be set once an export provider exists.
-                exportOptions.Add(new XElement("col_id", geoCoderApp.Export.IDColumn.ColumnName));
-                exportOptions.Add(new XElement("col_street", geoCoderApp.Export.StreetColumn.ColumnName));
-                exportOptions.Add(new XElement("col_housenumber", geoCoderApp.Export.HousenumberColumn.ColumnName));
-                exportOptions.Add(new XElement("col_zip", geoCoderApp.Export.PLZColumn.ColumnName));
-                exportOptions.Add(new XElement("col_city", geoCoderApp.Export.CityColumn.ColumnName));
+                // A role the user did not assign is null and written as an empty element.
+                exportOptions.Add(new XElement("col_id", geoCoderApp.Export.IDColumn?.ColumnName));
+                exportOptions.Add(new XElement("col_street", geoCoderApp.Export.StreetColumn?.ColumnName));
+                exportOptions.Add(new XElement("col_housenumber", geoCoderApp.Export.HousenumberColumn?.ColumnName));
+                exportOptions.Add(new XElement("col_zip", geoCoderApp.Export.PLZColumn?.ColumnName));
+                exportOptions.Add(new XElement("col_city", geoCoderApp.Export.CityColumn?.ColumnName));
                 exportOptions.Add(new XElement("col_province", geoCoderApp.Export.ProvinceColumnName));
                 exportOptions.Add(new XElement("col_country", geoCoderApp.Export.CountryColumnName));
                 exportOptions.Add(new XElement("joinBingMapsToOutput", geoCoderApp.Export.JoinBingMapsLink));

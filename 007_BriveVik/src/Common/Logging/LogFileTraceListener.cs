@@ -7,7 +7,7 @@ using System.Windows.Forms;
 namespace BriveVik.Common.Logging
 {
     /// <summary>
-    /// Trace listener that appends every line, prefixed with a time stamp, to a log file.
+    /// Trace listener that appends every line, prefixed with a time stamp, to a log file as soon as it is traced.
     /// </summary>
     public class LogFileTraceListener : TraceListener
     {
@@ -62,6 +62,7 @@ namespace BriveVik.Common.Logging
             {
                 Write(message);
                 m_Writer.WriteLine();
+                m_Writer.Flush();
                 m_AtLineStart = true;
             }
         }

@@ -138,10 +138,12 @@ namespace BriveVik.GeoCoder.Common.Backup
                 buffer.Append(result.Quality);
                 buffer.Append(";");
                 buffer.Append(result.State);
-                foreach (KeyValuePair<string, int> ratingKvp in result.Ratings)
+                foreach (string criterion in _filter.Keys)
                 {
                     buffer.Append(";");
-                    buffer.Append(string.Format("{0}", ratingKvp.Value));
+                    int rating;
+                    if (result.Ratings.TryGetValue(criterion, out rating))
+                        buffer.Append(string.Format("{0}", rating));
                 }
                 buffer.Append(";");
                 buffer.Append(result.FullRatingPercent);
