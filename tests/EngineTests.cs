@@ -228,6 +228,25 @@ namespace ZenleVex.Tests
         }
 
         [Fact]
+        public void CombinedExportRewritesTheFinishedSetInTheSourceTableByKey()
+        {
+            DataColumnCollection columns = m_Geocoded.Table.Columns;
+            var export = new BriveVik.GeoCoder.Common.Export.Export { IDColumn = columns["ID"], StreetColumn = columns["Straße"], PLZColumn = columns["PLZ"], CityColumn = columns["Ort"] };
+            var source = new DataTable("Adressen");
+            foreach (string column in new[] { "ID", "Latitude", "Longitude" })
+                source.Columns.Add(column);
+            export.WriterOptions.TableName = source.TableName;
+            export.WriterOptions.AutoAssignColumns(source.Columns);
+            export.WriterOptions.Action = DataWriterMethod.Replace;
+
+            var process = m_Geocoded.Process;
+            DataTable table = export.TransformCollection(process.ProcessList.GetSuccessfullItems(), export.TableNameFinished, GeoCoderItemCollectionNames.Finished, process.IndexExtendedData);
+            Assert.Equal(("Adressen", "ID"), (table.TableName, Assert.Single(table.PrimaryKey).ColumnName));
+            Assert.Equal(new[] { "ID", "Latitude", "Longitude" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal(48, (int)(double)table.Rows.Find("1")["Latitude"]);
+        }
+
+        [Fact]
         public void ConflictFileReadsBackAndDumpIsWritten()
         {
             GeoCoderApplication app = GeoCoderApplication.Current;

@@ -9,7 +9,9 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using BriveVik.Common.Controls.Wizard;
+using BriveVik.Data.Providers.SQLServerDataProvider;
 using BriveVik.Data.Providers.TextDataProvider;
+using BriveVik.DataWriter;
 using BriveVik.GeoCoder.Common;
 using BriveVik.GeoCoder.Common.Result;
 using BriveVik.GeoCoder.Engine;
@@ -342,6 +344,42 @@ namespace ZenleVex.Tests
                 Assert.Equal(3, finished.Length);
                 Assert.Contains(finished, l => l.StartsWith("1;") && l.Contains("52"));
                 Assert.True(GeoCoderApplication.Current.GeoCoderProcess.IsResultExported);
+            });
+        }
+
+        [Fact]
+        public void ExportOptions_UpdateOnlyForATableSource_ClipboardKeepsTheGeocodedRows()
+        {
+            Run(() =>
+            {
+                // no earlier choice of sets, as at the program's start
+                GeoCoderApplication.Current.Export.Option = BriveVik.GeoCoder.Common.Export.ExportOptions.None;
+                OpenAtColumns();
+                Geocode();
+                var export = NextTo<Page08_DataExport>();
+                foreach (ListViewItem item in Find<ListView>(export, "lstExportProviders").Items)
+                    item.Selected = item.Text == "Zwischenablage";
+                var options = NextTo<Page09_DataExportOptions>();
+                var (update, combined, ambiguous) = (Find<RadioButton>(options, "rbUpdate"), Find<CheckBox>(options, "chkCombinedExport"), Find<CheckBox>(options, "chkAmbiguous"));
+                Assert.False(update.Enabled || combined.Enabled);
+                Assert.Equal(new[] { "chkFinished" }, FindAll(Find<GroupBox>(options, "grpSets")).OfType<CheckBox>().Where(c => c.Checked).Select(c => c.Name));
+
+                // a SQL Server table exported to SQL Server can be updated, the ambiguous set not
+                GeoCoderApplication app = GeoCoderApplication.Current;
+                var (import, clipboard) = (app.ImportDataProvider, app.ExportDataProvider);
+                (app.ImportDataProvider, app.ExportDataProvider) = (new SQLServerDataProvider(), new SQLServerDataWriter());
+                m_Wizard.NextPage = options;
+                m_Wizard.GoNext();
+                Assert.True(update.Enabled && combined.Enabled);
+                ambiguous.Checked = true;
+                update.Checked = true;
+                Assert.False(ambiguous.Enabled || ambiguous.Checked);
+                Find<RadioButton>(options, "rbNewTables").Checked = true;
+                (app.ImportDataProvider, app.ExportDataProvider) = (import, clipboard);
+
+                NextTo<Page10_ExportingData>();
+                Pump(() => m_Wizard.PanelBottom.Controls["btnNewGeoCoding"].Enabled);
+                Assert.Contains("Platz der Republik 1", Clipboard.GetText());
             });
         }
 

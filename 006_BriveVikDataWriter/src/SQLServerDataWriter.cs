@@ -12,8 +12,8 @@ namespace BriveVik.DataWriter
 {
     /// <summary>
     /// Writes tables into a SQL Server database: creates a new table (named with a suffix when the
-    /// name is taken) or, with DataWriterMethod.Update, updates the rows of the source table by
-    /// its primary key. The connection settings and their page are those of the import provider.
+    /// name is taken) or, with DataWriterMethod.Update or Replace, updates the rows of the source
+    /// table by its primary key. The connection settings and their page are those of the import provider.
     /// </summary>
     public class SQLServerDataWriter : IDataWriter, ISQLBasedDataWriter
     {
@@ -119,12 +119,12 @@ namespace BriveVik.DataWriter
         }
 
         /// <summary>
-        /// Update writes the columns of the table into the rows of table.TableName with the same
-        /// primary key value; every other action creates a new table.
+        /// None creates a new table; every other action (Update, Replace) writes the columns of the
+        /// table into the rows of table.TableName with the same primary key value.
         /// </summary>
         public bool Write(DataTable table, string tableName, DataWriterMethod action)
         {
-            if (action != DataWriterMethod.Update)
+            if (action == DataWriterMethod.None)
             {
                 return Write(table, tableName);
             }

@@ -49,10 +49,13 @@ namespace ZenleVex.Pages
             ParentWizard.CaptionImage = Properties.Resources.Page8_CaptionImage;
             Export export = GeoCoderApplication.Current.Export;
 
-            // Without an earlier choice the results and the statistic are exported.
-            ExportOptions option = export.Option == ExportOptions.None
-                ? ExportOptions.Finished | ExportOptions.Ambiguous | ExportOptions.Unfinished | ExportOptions.Statistic
-                : export.Option;
+            IDataWriter writer = GeoCoderApplication.Current.ExportDataProvider;
+
+            // Without an earlier choice the results and the statistic are exported; the clipboard
+            // holds one set only, so there it is the geocoded rows.
+            ExportOptions option = export.Option != ExportOptions.None ? export.Option
+                : writer is ClipboardDataWriter ? ExportOptions.Finished
+                : ExportOptions.Finished | ExportOptions.Ambiguous | ExportOptions.Unfinished | ExportOptions.Statistic;
             string[] tableNames = GetTableNames(export);
             for (int i = 0; i < Sets.Length; i++)
             {
@@ -62,15 +65,27 @@ namespace ZenleVex.Pages
 
             // The source can only be updated when the export goes to the format it came from; text
             // files and the clipboard are written anew as a whole, so only tables can be updated.
-            IDataWriter writer = GeoCoderApplication.Current.ExportDataProvider;
             rbUpdate.Enabled = !(writer is TextDataWriter) && !(writer is ClipboardDataWriter)
                 && string.Equals(GeoCoderApplication.Current.ImportDataProvider.Title, writer.Title, StringComparison.InvariantCultureIgnoreCase);
             rbUpdate.Checked = rbUpdate.Enabled && export.WriterOptions.Action == DataWriterMethod.Update;
             rbNewTables.Checked = !rbUpdate.Checked;
-            chkCombinedExport.Checked = export.WriterOptions.UseCombinedExport;
+            rbUpdate_CheckedChanged(rbUpdate, EventArgs.Empty);
+            // The combined export writes new tables and then updates the source.
+            chkCombinedExport.Enabled = rbUpdate.Enabled;
+            chkCombinedExport.Checked = chkCombinedExport.Enabled && export.WriterOptions.UseCombinedExport;
             chkGoogleMaps.Checked = export.JoinGoogleMapsLink;
             chkBingMaps.Checked = export.JoinBingMapsLink;
             chkOSM.Checked = export.JoinOSMLink;
+        }
+
+        /// <summary>
+        /// The results of an ambiguous item share its key, so that set cannot update the source.
+        /// </summary>
+        private void rbUpdate_CheckedChanged(object sender, EventArgs e)
+        {
+            chkSets[1].Enabled = !rbUpdate.Checked;
+            if (rbUpdate.Checked)
+                chkSets[1].Checked = false;
         }
 
         private static string[] GetTableNames(Export export)
@@ -83,7 +98,7 @@ namespace ZenleVex.Pages
         {
             Export export = GeoCoderApplication.Current.Export;
             DataWriterOption writerOptions = export.WriterOptions;
-            if (rbUpdate.Checked)
+            if (rbUpdate.Checked || chkCombinedExport.Checked)
             {
                 // The target columns for the coordinates are found by name in the source table.
                 writerOptions.TableName = GeoCoderApplication.Current.DataSource.TableName;
@@ -94,12 +109,8 @@ namespace ZenleVex.Pages
                     e.Cancel = true;
                     return;
                 }
-                writerOptions.Action = DataWriterMethod.Update;
             }
-            else
-            {
-                writerOptions.Action = DataWriterMethod.None;
-            }
+            writerOptions.Action = rbUpdate.Checked ? DataWriterMethod.Update : DataWriterMethod.None;
             writerOptions.UseCombinedExport = chkCombinedExport.Checked;
 
             ExportOptions option = ExportOptions.None;
@@ -175,6 +186,7 @@ namespace ZenleVex.Pages
             this.rbUpdate.Location = new System.Drawing.Point(10, 43);
             this.rbUpdate.Name = "rbUpdate";
             this.rbUpdate.Text = "Quelltabelle aktualisieren";
+            this.rbUpdate.CheckedChanged += new EventHandler(this.rbUpdate_CheckedChanged);
             this.chkCombinedExport.Location = new System.Drawing.Point(10, 66);
             this.grpMethod.Controls.Add(this.rbNewTables);
             this.grpMethod.Controls.Add(this.rbUpdate);

@@ -445,7 +445,7 @@ namespace BriveVik.GeoCoder.Common.Export
                     newDataRow.ItemArray = (object[])dataRow.ItemArray.Clone();
 
                     //in update set update coordinates
-                    if (WriterOptions.Action == DataWriterMethod.Update)
+                    if (WriterOptions.Action == DataWriterMethod.Update || WriterOptions.Action == DataWriterMethod.Replace)
                     {
                         //fill updateSet
                         if (WriterOptions.ColumnLatitude != null)
@@ -881,10 +881,10 @@ namespace BriveVik.GeoCoder.Common.Export
         private DataTable CreateDataTable(string tableName, GeoCoderItemCollectionNames exportCollection, Dictionary<string, Type> extendedDataColumns)
         {
             DataTable dataTable = new DataTable(tableName);
-            // In update mode the table takes the writer's target table name instead of the
-            // requested name. The Ambiguous test below still compares the requested tableName, not
-            // this name.
-            if (WriterOptions.Action == DataWriterMethod.Update)
+            // In update mode (Update, and Replace of the combined export) the table takes the
+            // writer's target table name instead of the requested name. The Ambiguous test below
+            // still compares the requested tableName, not this name.
+            if (WriterOptions.Action == DataWriterMethod.Update || WriterOptions.Action == DataWriterMethod.Replace)
             {
                 dataTable = new DataTable(WriterOptions.TableName);
             }
@@ -900,14 +900,14 @@ namespace BriveVik.GeoCoder.Common.Export
                 dataTable.Columns.Add(dataColumn);
 
                 //set key column as primaray key for update statements
-                if (WriterOptions.Action == DataWriterMethod.Update && tableName != TableNameAmbiguous)
+                if ((WriterOptions.Action == DataWriterMethod.Update || WriterOptions.Action == DataWriterMethod.Replace) && tableName != TableNameAmbiguous)
                 {
                     //table primary keywith datacolumn is safer to get referenz copy not a value copy of the datacolumn
                     dataTable.PrimaryKey = new DataColumn[] { dataColumn };
                 }
             }
             //in update mode add the columns from selection
-            if (WriterOptions.Action == DataWriterMethod.Update)
+            if (WriterOptions.Action == DataWriterMethod.Update || WriterOptions.Action == DataWriterMethod.Replace)
             {
                 //add latitude columns
                 if (WriterOptions.ColumnLatitude != null)
