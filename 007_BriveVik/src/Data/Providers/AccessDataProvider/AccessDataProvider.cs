@@ -35,8 +35,8 @@ namespace BriveVik.Data.Providers.AccessDataProvider
         }
 
         /// <summary>
-        /// OLE DB exists only on Windows: Mono does not implement it (and a failed OleDbConnection
-        /// ends the process when it is finalized), so the provider is not offered there.
+        /// OLE DB exists only on Windows: Mono does not implement it, so the provider is not offered
+        /// there.
         /// </summary>
         public override bool CanUseProvider
         {
