@@ -6,6 +6,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
+using BriveVik.Common.Controls.Wizard;
 using BriveVik.Data.Providers.ClipboardDataProvider;
 using BriveVik.Data.Providers.ODBCDataProvider;
 using BriveVik.Data.Providers.TextDataProvider;
@@ -119,6 +120,37 @@ namespace ZenleVex.Tests
         }
 
         [Fact]
+        public void ClipboardWriter_CopiesTable_TableWithoutColumnsLeavesClipboard()
+        {
+            var table = new DataTable("Finished");
+            table.Columns.Add("ID");
+            table.Columns.Add("Ort");
+            table.Rows.Add("7", "Görlitz");
+            Exception error = null;
+            string text = null;
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    var writer = DataProviders.Export.OfType<ClipboardDataWriter>().Single();
+                    Assert.True(writer.Write(table));
+                    Assert.True(writer.Write(new DataTable("Leer")));
+                    text = Clipboard.GetText();
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            thread.Join();
+
+            Assert.Null(error);
+            Assert.Equal("ID\tOrt\t\n7\tGörlitz\t", text);
+        }
+
+        [Fact]
         public void TextWriter_WritesTableThatReadsBack_RefusesFileOpenElsewhere()
         {
             var table = new DataTable("Finished");
@@ -139,6 +171,24 @@ namespace ZenleVex.Tests
             using (new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.None))
             {
                 Assert.Throws<FileAlreadyOpenedException>(() => writer.Write(table, file));
+            }
+        }
+
+        [Fact]
+        public void AccessAndExcelExportPages_FinishStoresFileAndTableAsNext()
+        {
+            foreach (IDataWriter writer in DataProviders.Export.Where(w => w is AccessDataWriter || w is ExcelDataWriter))
+            {
+                string file = Path.Combine(m_Dir, writer is AccessDataWriter ? "export.accdb" : "export.xlsx");
+                using (var wizard = new WizardDialog())
+                {
+                    WizardPage page = writer.ExportPropertyPages.Single();
+                    wizard.Pages.Add(page);
+                    wizard.Show();
+                    page.Controls["txtFilename"].Text = file;
+                    wizard.FinishButton.PerformClick();
+                }
+                Assert.Equal((file, "GeoCoder"), (((IFileBasedDataWriter)writer).Filename, writer.TableName));
             }
         }
 

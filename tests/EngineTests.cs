@@ -247,6 +247,17 @@ namespace ZenleVex.Tests
         }
 
         [Fact]
+        public void CombinedExportTellsPlainFromStreetPrecisionColumn()
+        {
+            var source = new DataTable("Adressen");
+            foreach (string column in new[] { "ID", "Latitude", "Longitude", "Präzision", "Präzision (Straße)" })
+                source.Columns.Add(column);
+            var options = new DataWriterOption();
+            options.AutoAssignColumns(source.Columns);
+            Assert.Equal(("Präzision", "Präzision (Straße)"), (options.ColumnPrecision.ColumnName, options.ColumnPrecisionStreet.ColumnName));
+        }
+
+        [Fact]
         public void ConflictFileReadsBackAndDumpIsWritten()
         {
             GeoCoderApplication app = GeoCoderApplication.Current;

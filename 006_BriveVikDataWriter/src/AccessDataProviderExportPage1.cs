@@ -50,16 +50,18 @@ namespace BriveVik.DataWriter
 
         private void btnSaveNewFile_Click(object sender, EventArgs e)
         {
-            var saveFileDialog1 = new SaveFileDialog();
-            saveFileDialog1.Filter = "Access Datenbank (*.mdb)|*.mdb|Access Datenbank (*.accdb)|*.accdb";
-            saveFileDialog1.RestoreDirectory = true;
-            saveFileDialog1.Title = "Speichern";
-            saveFileDialog1.AddExtension = true;
-            saveFileDialog1.OverwritePrompt = false;
-
-            if (saveFileDialog1.ShowDialog() == DialogResult.OK)
+            using (var saveFileDialog1 = new SaveFileDialog())
             {
-                this.txtFilename.Text = saveFileDialog1.FileName;
+                saveFileDialog1.Filter = "Access Datenbank (*.mdb)|*.mdb|Access Datenbank (*.accdb)|*.accdb";
+                saveFileDialog1.RestoreDirectory = true;
+                saveFileDialog1.Title = "Speichern";
+                saveFileDialog1.AddExtension = true;
+                saveFileDialog1.OverwritePrompt = false;
+
+                if (saveFileDialog1.ShowDialog() == DialogResult.OK)
+                {
+                    this.txtFilename.Text = saveFileDialog1.FileName;
+                }
             }
         }
 
@@ -80,9 +82,13 @@ namespace BriveVik.DataWriter
         private void AccessDataProviderExportPage1_FinishPressed(object sender, CancelEventArgs e)
         {
             // Finish is cancelled whenever Next would not be allowed, so both share the rule in
-            // txtFilename_TextChanged.
+            // txtFilename_TextChanged; otherwise it stores file and table as Next does.
             e.Cancel = !this.CanNext;
             _ = e.Cancel;
+            if (!e.Cancel)
+            {
+                this.AccessDataProviderExportPage1_NextPressed(sender, e);
+            }
         }
 
         private void txtFilename_TextChanged(object sender, EventArgs e)

@@ -94,9 +94,8 @@ namespace BriveVik.DataWriter
         /// </summary>
         public static bool DisableOleDbConnectionPool
         {
-            // The getter ignores the stored value and follows the provider detection, so the
-            // setter has no effect on the result.
-            get => IsOffice2016OleDbProvider;
+            // A value set here wins; until then the provider detection decides.
+            get => _DisableOleDbConnectionPool ?? IsOffice2016OleDbProvider;
             set => _DisableOleDbConnectionPool = value;
         }
 
@@ -150,11 +149,17 @@ namespace BriveVik.DataWriter
             // The catalog is always created with the Jet 4.0 provider regardless of the file
             // extension.
             string cs = string.Format("Provider=Microsoft.Jet.OLEDB.4.0;Data Source={0};Jet OLEDB:Engine Type={1}", filename, nEngineType);
-            // Aufruf der Create Methode
-            objCatalog.GetType().InvokeMember("Create", BindingFlags.InvokeMethod, null, objCatalog, new object[] { cs });
-            // Releases the COM catalog right away so the new file is not held open for the
-            // following connection.
-            Marshal.ReleaseComObject(objCatalog);
+            try
+            {
+                // Aufruf der Create Methode
+                objCatalog.GetType().InvokeMember("Create", BindingFlags.InvokeMethod, null, objCatalog, new object[] { cs });
+            }
+            finally
+            {
+                // Releases the COM catalog right away, also when Create fails, so the file is not
+                // held open for the following connection.
+                Marshal.ReleaseComObject(objCatalog);
+            }
         }
 
         public bool Write(DataTable table)
@@ -268,12 +273,12 @@ namespace BriveVik.DataWriter
                     var oldTableName = tableName;
                     // Repeats the scan until a pass finds no clash, e.g. "Adressen" taken gives
                     // "Adressen_1", if that is taken too "Adressen_2" on a later pass.
+                    // The numbering goes on across passes, so a name found taken is not tried
+                    // again.
+                    int suffix = 1;
                     while (!ready)
                     {
                         bool unique = false;
-                        // Reset every pass, so a clash found in a later scan restarts numbering at
-                        // 1.
-                        int suffix = 1;
                         foreach (var col in tbl.Rows)
                         {
                             var tabNameStr = (((DataRow)col)["TABLE_NAME"]).ToString().ToLowerInvariant();

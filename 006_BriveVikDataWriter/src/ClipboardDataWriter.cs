@@ -53,19 +53,18 @@ namespace BriveVik.DataWriter
                         output += cleanedOutput.Replace("\n", " ") + "\t";
                     }
                 }
+                // Only a text built whole goes to the clipboard. SetText throws on an empty string,
+                // so a table with neither columns nor rows leaves the clipboard as it is.
+                if (output.Length > 0)
+                {
+                    Clipboard.SetText(output);
+                }
                 return true;
             }
             catch (Exception ex)
             {
                 TraceHelper.TraceError(ex.Message, ex, true);
                 throw new Exception(ex.Message, ex);
-            }
-            finally
-            {
-                // Runs in finally, so on an error the partial text built so far is still placed on
-                // the clipboard; SetText throws on an empty string, as with a table without
-                // columns.
-                Clipboard.SetText(output);
             }
         }
 

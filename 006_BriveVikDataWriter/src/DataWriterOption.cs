@@ -89,9 +89,9 @@ namespace BriveVik.DataWriter
             // (straße)" contains "präzision".
             this.ColumnPrecision = this.FindColumn(columns, "präzision", "precision");
 
-            // The short names come first, so any column containing "präzision" wins and the street
-            // specific names only matter without one.
-            this.ColumnPrecisionStreet = this.FindColumn(columns, "präzision", "precision", "präzision (straße)", "präzision (strasse)");
+            // Only the street specific names, as the plain ones would hit the plain precision
+            // column first.
+            this.ColumnPrecisionStreet = this.FindColumn(columns, "präzision (straße)", "präzision (strasse)");
             this.ColumnLatitudeStreet = this.FindColumn(columns, "latitude (straße)", "latitude (strasse)", "lat (straße)", "lat (strasse)", "latitude (navigation)", "lat (navigation)");
             this.ColumnLongitudeStreet = this.FindColumn(columns, "longitude (straße)", "longitude (strasse)", "lon (straße)", "lon (strasse)", "longitude (navigation)", "lon (navigation)");
             this.ColumnGeoDate = this.FindColumn(columns, "datum", "date", "geodate");

@@ -86,20 +86,22 @@ namespace BriveVik.DataWriter
         /// </summary>
         private void btnSaveNewFile_Click(object sender, EventArgs e)
         {
-            SaveFileDialog saveFileDialog = new SaveFileDialog();
-            saveFileDialog.Filter = "Excel 2007 Arbeitsmappe (*.xlsx)|*.xlsx|Excel 2003 Arbeitsmappe (*.xls)|*.xls";
-            saveFileDialog.RestoreDirectory = true;
-            saveFileDialog.Title = "Speichern";
-            saveFileDialog.CheckFileExists = false;
-            saveFileDialog.CheckPathExists = false;
-            saveFileDialog.AddExtension = true;
-            // Overwrite prompting is off because an existing workbook is not replaced; the writer
-            // adds a new sheet to it.
-            saveFileDialog.OverwritePrompt = false;
-
-            if (saveFileDialog.ShowDialog() == DialogResult.OK)
+            using (SaveFileDialog saveFileDialog = new SaveFileDialog())
             {
-                this.txtFilename.Text = saveFileDialog.FileName;
+                saveFileDialog.Filter = "Excel 2007 Arbeitsmappe (*.xlsx)|*.xlsx|Excel 2003 Arbeitsmappe (*.xls)|*.xls";
+                saveFileDialog.RestoreDirectory = true;
+                saveFileDialog.Title = "Speichern";
+                saveFileDialog.CheckFileExists = false;
+                saveFileDialog.CheckPathExists = false;
+                saveFileDialog.AddExtension = true;
+                // Overwrite prompting is off because an existing workbook is not replaced; the
+                // writer adds a new sheet to it.
+                saveFileDialog.OverwritePrompt = false;
+
+                if (saveFileDialog.ShowDialog() == DialogResult.OK)
+                {
+                    this.txtFilename.Text = saveFileDialog.FileName;
+                }
             }
         }        
 
@@ -109,8 +111,12 @@ namespace BriveVik.DataWriter
         private void ExcelDataProviderExportPage1_FinishPressed(object sender, CancelEventArgs e)
         {
             // Finish follows CanNext, so finishing is refused under the same filename checks as
-            // moving on.
+            // moving on; otherwise it stores filename and sheet name as Next does.
             e.Cancel = !this.CanNext;
+            if (!e.Cancel)
+            {
+                ExcelDataProviderExportPage1_NextPressed(sender, e);
+            }
         }
 
         /// <summary>

@@ -105,13 +105,12 @@ namespace BriveVik.DataWriter
         /// </summary>
         public static bool DisableOleDbConnectionPool
         {
-            // The getter ignores _DisableOleDbConnectionPool, so the setter has no effect on the
-            // value read here.
+            // A value set here wins; until then the provider detection decides.
             get
             {                
                 //https://social.msdn.microsoft.com/Forums/office/en-US/6afe323b-8481-495e-83f4-bb75388666c1/excel-not-releasing-file-after-oledb-connection?forum=exceldev
                 //Statt dessen unter Office 2016 OLE DB Services=-2 anstatt OLE DB Services=-1 angeben, wie in der Connectionstring Library beschrieben
-                return IsOffice2016OleDbProvider;
+                return _DisableOleDbConnectionPool ?? IsOffice2016OleDbProvider;
                 
                 
                 //https://docs.microsoft.com/en-us/officeconnectivity/previous/ace/ace-providers-connection-string-reference
@@ -347,7 +346,8 @@ namespace BriveVik.DataWriter
                 //Columns
                 foreach (DataColumn col in table.Columns)
                 {
-                    sortableColTable.Add(col.Ordinal, "[" + col.ColumnName + "]");
+                    // The inserts name the captions, the headers the sheet is created with below.
+                    sortableColTable.Add(col.Ordinal, "[" + col.Caption + "]");
                     if (string.IsNullOrEmpty(colInTable.ToString()))
                         colInTable.Append("[" + col.Caption + "] " + this.ConvertDataType(col.DataType));
                     else
@@ -575,8 +575,7 @@ namespace BriveVik.DataWriter
                     //Columns
                     foreach (DataColumn col in table.Columns)
                     {
-                        // The key column is left out of SET, so ordinals are no longer dense; with
-                        // the key at 0, entries run 1..n.
+                        // The key column is left out of SET, so ordinals are no longer dense.
                         if (col.Ordinal != pkOrdinal)
                             sortableColTable.Add(col.Ordinal, "[" + col.ColumnName + "]");                        
                     }
@@ -587,10 +586,8 @@ namespace BriveVik.DataWriter
                         List<OleDbParameter> ps = new List<OleDbParameter>();
                         StringBuilder sbColParameters = new StringBuilder();
 
-                        // Runs from 1 to Count, which matches the dictionary keys only when the
-                        // key column is at ordinal 0. Any other position makes the lookup throw
-                        // KeyNotFoundException.
-                        for (int i = 1; i < sortableColTable.Count + 1; i++)
+                        // The dictionary's own keys, as the key column may sit at any ordinal.
+                        foreach (int i in sortableColTable.Keys)
                         {
                             sbColParameters.Append(sbColParameters.Length == 0 ? sortableColTable[i] + "=" + string.Format("@param{0}", i) : "," + sortableColTable[i] + "=" + string.Format("@param{0}", i));
                             ps.Add(new OleDbParameter(string.Format("@param{0}", i), row.ItemArray.GetValue(i)));                            
