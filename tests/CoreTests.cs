@@ -180,6 +180,16 @@ namespace ZenleVex.Tests
                 preparation.CheckForExclusion(item);
                 Assert.Equal(street != "Hauptstraße", item.IsExcluded);
             }
+
+            // a key-value rule swaps both ways, also in a street holding both texts
+            string folder = Path.Combine(Path.GetTempPath(), "core-" + Guid.NewGuid());
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "AddressSpecialCaseDefinition.xml"), "<addressSpecialCases><definitions><definition id=\"1\" countryISO=\"276\" useLowerCase=\"false\" checkKeyValuePair=\"true\">"
+                + "<searchFor>Weg</searchFor><replaceWith>Gasse</replaceWith></definition></definitions></addressSpecialCases>");
+            var keyValue = new AddressPreparation { Path = folder };
+            keyValue.LoadFile();
+            Directory.Delete(folder, true);
+            Assert.Equal("Alter Gasse an der Weg", keyValue.Prepare(Addr("Alter weg an der Gasse", "1", "", "")).Street.Name);
         }
 
         [Fact]
@@ -276,6 +286,10 @@ namespace ZenleVex.Tests
             var s = process.Statistic;
             // The excluded item is counted once, not again in the second run.
             Assert.Equal(new[] { 4, 2, 1, 1 }, new[] { s.AddressProcessed, s.GoodResults, s.AmbiguousResults, s.ErrorResults });
+            // a further geocoder set as the current one is the one in use
+            var other = new TestGeoCoder();
+            process.GeoCoderDefinition.SetCurrentGeoCoder(other);
+            Assert.Same(other, process.GeoCoderDefinition.CurrentGeoCoder);
             // Unhooks its FilterManager from the shared criteria.
             process.Dispose();
         }

@@ -244,6 +244,13 @@ namespace ZenleVex.Tests
             Assert.Equal(("Adressen", "ID"), (table.TableName, Assert.Single(table.PrimaryKey).ColumnName));
             Assert.Equal(new[] { "ID", "Latitude", "Longitude" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
             Assert.Equal(48, (int)(double)table.Rows.Find("1")["Latitude"]);
+
+            // the key column chosen as latitude column as well: the latitude goes to the renamed
+            // column, the key stays
+            export.WriterOptions.ColumnLatitude = source.Columns["ID"];
+            table = export.TransformCollection(process.ProcessList.GetSuccessfullItems(), export.TableNameFinished, GeoCoderItemCollectionNames.Finished, process.IndexExtendedData);
+            Assert.Equal(new[] { "ID", "ID_Copy", "Longitude" }, table.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal(48, (int)(double)table.Rows.Find("1")["ID_Copy"]);
         }
 
         [Fact]
@@ -251,16 +258,41 @@ namespace ZenleVex.Tests
         {
             GeoCoderApplication app = GeoCoderApplication.Current;
             string file = Path.Combine(m_Geocoded.Folder, "Konflikte.ltconflict");
-            app.SerializeGeoCoderConflictFile(file);
+            var written = app.GeoCoderProcess.ProcessList.WorkItems;
+            var found = Item(written, "1").Results.Single();
+            found.DataEnrichment.Add("Kreis", "München");
+            try
+            {
+                app.SerializeGeoCoderConflictFile(file);
+            }
+            finally
+            {
+                found.DataEnrichment.Remove("Kreis");
+            }
 
             var read = new GeoCoderItemCollection();
             read.DeSerialize(XElement.Load(file));
-            var written = app.GeoCoderProcess.ProcessList.WorkItems;
             Assert.Equal(written.Select(i => i.Address.Key), read.Select(i => i.Address.Key));
             Assert.Equal(written.Select(i => i.State), read.Select(i => i.State));
             Assert.Equal(written.SelectMany(i => i.Results).Select(r => (r.Latitude, r.Longitude, r.Address.ZIP, r.State)),
                 read.SelectMany(i => i.Results).Select(r => (r.Latitude, r.Longitude, r.Address.ZIP, r.State)));
             Assert.All(read, i => Assert.True(i.IsProcessed));
+            Assert.Equal(new[] { "Kreis München" }, read.SelectMany(i => i.Results).SelectMany(r => r.DataEnrichment).Select(p => p.Key + " " + p.Value));
+
+            // a result the service gave without a country: the failure reaches the caller, no
+            // file is written cut short
+            string country = found.Address.CountryName;
+            found.Address.CountryName = null;
+            string failed = Path.Combine(m_Geocoded.Folder, "Fehler.ltconflict");
+            try
+            {
+                Assert.Throws<ArgumentNullException>(() => app.SerializeGeoCoderConflictFile(failed));
+            }
+            finally
+            {
+                found.Address.CountryName = country;
+            }
+            Assert.False(File.Exists(failed));
 
             // after an export of a text file whose house-number role was left unassigned, with an
             // import provider whose table the columns page has not taken over yet

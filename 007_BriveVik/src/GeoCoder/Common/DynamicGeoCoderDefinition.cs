@@ -86,7 +86,7 @@ namespace BriveVik.GeoCoder.Common
                 m_CurrentGeoCoder = value;
                 if (!GeoCoders.ContainsValue(value))
                 {
-                    m_idxCurrentGeoCoder = 0;
+                    m_idxCurrentGeoCoder = GeoCoders.Count;
                     GeoCoders.Add(GeoCoders.Count, value);
                     return;
                 }

@@ -126,9 +126,8 @@ namespace BriveVik.GeoCoder.Common
 
         #region XML Serializing & DeSerializing
         /// <summary>
-        /// Builds one child element per item under tagName. Any exception is traced and swallowed,
-        /// so the caller gets an element holding only the items written before the failure, with no
-        /// sign that output was cut short.
+        /// Builds one child element per item under tagName. Any exception is traced and passed on
+        /// to the caller, so no element cut short at a failing item is returned.
         /// </summary>
         public System.Xml.Linq.XElement Serialize(string tagName)
         {
@@ -151,10 +150,8 @@ namespace BriveVik.GeoCoder.Common
                     streetElement.Add(new System.Xml.Linq.XElement("Name", geoCoderItem.Address.Street.Name));
                     streetElement.Add(new System.Xml.Linq.XElement("Original", geoCoderItem.Address.Street.Original));
                     streetElement.Add(new System.Xml.Linq.XElement("Normalized", geoCoderItem.Address.Street.Normalized));
-                    // TokenCount on the street Tokens element is taken from the city, not the
-                    // street; the token list itself is the street's.
                     System.Xml.Linq.XElement streetTokenRootElement = new System.Xml.Linq.XElement("Tokens",
-                        new System.Xml.Linq.XAttribute("TokenCount", geoCoderItem.Address.City.TokenCount));
+                        new System.Xml.Linq.XAttribute("TokenCount", geoCoderItem.Address.Street.TokenCount));
                     // Token count and order are preserved as written; DeSerialize rebuilds the
                     // array from these Token children in document order.
                     foreach (string token in geoCoderItem.Address.Street.Tokens)
@@ -209,10 +206,8 @@ namespace BriveVik.GeoCoder.Common
                         resultStreetElement.Add(new System.Xml.Linq.XElement("Name", resultEntry.Address.Street.Name));
                         resultStreetElement.Add(new System.Xml.Linq.XElement("Original", resultEntry.Address.Street.Original));
                         resultStreetElement.Add(new System.Xml.Linq.XElement("Normalized", resultEntry.Address.Street.Normalized));
-                        // As for the input address, the street TokenCount here comes from the
-                        // city.
                         System.Xml.Linq.XElement resultStreetRootTokenElement = new System.Xml.Linq.XElement("Tokens",
-                            new System.Xml.Linq.XAttribute("TokenCount", resultEntry.Address.City.TokenCount));
+                            new System.Xml.Linq.XAttribute("TokenCount", resultEntry.Address.Street.TokenCount));
                         foreach (string token in resultEntry.Address.Street.Tokens)
                         {
                             resultStreetRootTokenElement.Add(new System.Xml.Linq.XElement("Token", token));
@@ -257,11 +252,9 @@ namespace BriveVik.GeoCoder.Common
                                     new System.Xml.Linq.XAttribute("Value", value.Value)));
                         }
                         resultElement.Add(resultRatingRootElement);
-                        // The Enrichments block is filled from Ratings, not DataEnrichment; on
-                        // reload these name/value pairs go into DataEnrichment as strings.
                         System.Xml.Linq.XElement resultEnrichmentRootElement =
                             new System.Xml.Linq.XElement("Enrichments");
-                        foreach (KeyValuePair<string, int> value in resultEntry.Ratings)
+                        foreach (KeyValuePair<string, string> value in resultEntry.DataEnrichment)
                         {
                             resultEnrichmentRootElement.Add
                                 (new System.Xml.Linq.XElement("Enrichment", new System.Xml.Linq.XAttribute("Name", value.Key),
@@ -277,8 +270,8 @@ namespace BriveVik.GeoCoder.Common
                         resultElement.Add(new System.Xml.Linq.XElement("Longitude", resultEntry.Longitude));
                         resultElement.Add(new System.Xml.Linq.XElement("Quality", resultEntry.Quality));
                         resultElement.Add(new System.Xml.Linq.XElement("State", resultEntry.State));
-                        // GeoDate is written in XML date form but read back with
-                        // Convert.ToDateTime under the current culture.
+                        // GeoDate is written in XML date form with its kind and read back the
+                        // same way.
                         resultElement.Add(new System.Xml.Linq.XElement("GeoDate", resultEntry.GeoDate));
                         resultRootElement.Add(resultElement);
                     }
@@ -293,6 +286,7 @@ namespace BriveVik.GeoCoder.Common
             catch (Exception ex)
             {
                 TraceHelper.TraceError(ex, false);
+                throw;
             }
             return geoCoderItemCollectionElement;
         }
@@ -383,7 +377,7 @@ namespace BriveVik.GeoCoder.Common
                         result.IsEmpty = Convert.ToBoolean(resultElement.Attribute("IsEmpty").Value);
                         result.IsModified = Convert.ToBoolean(resultElement.Attribute("IsModified").Value);
                         result.CalculatedtDistance = Convert.ToDouble(resultElement.Element("CalculatedtDistance").Value, System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
-                        result.GeoDate = Convert.ToDateTime(resultElement.Element("GeoDate").Value);
+                        result.GeoDate = (DateTime)resultElement.Element("GeoDate");
                         // Enum.Parse needs the exact enum member name as written by Serialize, so
                         // renaming a ResultState or ResultQuality member breaks loading of saved
                         // files.

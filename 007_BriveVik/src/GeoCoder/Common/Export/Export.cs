@@ -450,40 +450,40 @@ namespace BriveVik.GeoCoder.Common.Export
                         //fill updateSet
                         if (WriterOptions.ColumnLatitude != null)
                         {
-                            newDataRow[WriterOptions.ColumnLatitude.ColumnName] = result.Latitude;
+                            newDataRow[UpdateColumnName(WriterOptions.ColumnLatitude)] = result.Latitude;
                         }
                         if (WriterOptions.ColumnLongitude != null)
                         {
-                            newDataRow[WriterOptions.ColumnLongitude.ColumnName] = result.Longitude;
+                            newDataRow[UpdateColumnName(WriterOptions.ColumnLongitude)] = result.Longitude;
                         }
                         if (WriterOptions.ColumnPrecision != null)
                         {
-                            newDataRow[WriterOptions.ColumnPrecision.ColumnName] = result.Precision;
+                            newDataRow[UpdateColumnName(WriterOptions.ColumnPrecision)] = result.Precision;
                         }
                         if (WriterOptions.ColumnLatitudeStreet != null)
                         {
-                            newDataRow[WriterOptions.ColumnLatitudeStreet.ColumnName] = result.NavigationLatitude;
+                            newDataRow[UpdateColumnName(WriterOptions.ColumnLatitudeStreet)] = result.NavigationLatitude;
                         }
                         if (WriterOptions.ColumnLongitudeStreet != null)
                         {
-                            newDataRow[WriterOptions.ColumnLongitudeStreet.ColumnName] = result.NavigationLongitude;
+                            newDataRow[UpdateColumnName(WriterOptions.ColumnLongitudeStreet)] = result.NavigationLongitude;
                         }
                         if (WriterOptions.ColumnPrecisionStreet != null)
                         {
-                            newDataRow[WriterOptions.ColumnPrecisionStreet.ColumnName] = result.NavigationPrecision;
+                            newDataRow[UpdateColumnName(WriterOptions.ColumnPrecisionStreet)] = result.NavigationPrecision;
                         }
                         if (WriterOptions.ColumnFullRating != null)
                         {
                             // The full rating is written as text into a column created as Double.
                             // The DataTable converts it on assignment, so the value must parse as
                             // a number in the current culture.
-                            newDataRow[WriterOptions.ColumnFullRating.ColumnName] = result.FullRatingPercent.ToString();
+                            newDataRow[UpdateColumnName(WriterOptions.ColumnFullRating)] = result.FullRatingPercent.ToString();
                         }
                         if (WriterOptions.ColumnGeoDate != null)
                         {
                             // The geo date is stored as a short date string in the current
                             // culture, not as a DateTime.
-                            newDataRow[WriterOptions.ColumnGeoDate.ColumnName] = result.GeoDate.ToShortDateString();
+                            newDataRow[UpdateColumnName(WriterOptions.ColumnGeoDate)] = result.GeoDate.ToShortDateString();
                         }
                     }
 
@@ -1227,6 +1227,16 @@ namespace BriveVik.GeoCoder.Common.Export
 
             return dataTable;
         }
+        /// <summary>
+        /// Name of the update column that CreateDataTable added for a selected column: one that
+        /// shares its name with the ID column (compared without case, as the table does) got the
+        /// "_Copy" suffix there.
+        /// </summary>
+        private string UpdateColumnName(DataColumn column)
+        {
+            return IDColumn != null && string.Compare(column.ColumnName, IDColumn.ColumnName, true) == 0 ? column.ColumnName + "_Copy" : column.ColumnName;
+        }
+
         //sort datatable
         private DataTable SortDataTable(DataTable dt)
         {

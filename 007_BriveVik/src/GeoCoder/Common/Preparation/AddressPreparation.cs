@@ -169,6 +169,12 @@ namespace BriveVik.GeoCoder.Common.Preparation
                         if (searchReplaceContains)
                         {
                             int index = street.IndexOf(item.Replace.ToLower());
+                            // The swap above, when in front of it, has moved the text by the
+                            // length difference.
+                            if (searchContains && index > street.IndexOf(item.Search.ToLower()))
+                            {
+                                index += item.Replace.Length - item.Search.Length;
+                            }
                             modifyAddress.Street.Name = modifyAddress.Street.Name.Remove(index, item.Replace.Length).Insert(index, item.Search);
                         }
                     }
@@ -234,7 +240,7 @@ namespace BriveVik.GeoCoder.Common.Preparation
                     itmAddress.IsExcluded = true;
                     return;
                 }
-                if (excluded.UseLowerCase && itmAddress.Address.Street.Name.Contains(excluded.Value.ToLower()))
+                if (excluded.UseLowerCase && itmAddress.Address.Street.Name.ToLower().Contains(excluded.Value.ToLower()))
                 {
                     itmAddress.IsExcluded = true;
                     return;
@@ -255,7 +261,7 @@ namespace BriveVik.GeoCoder.Common.Preparation
                                 }
                                 else if (excluded.UseLowerCase)
                                 {
-                                    if (itmAddress.Address.Street.Name.Contains(value.ToLower()))
+                                    if (itmAddress.Address.Street.Name.ToLower().Contains(value.ToLower()))
                                     {
                                         itmAddress.IsExcluded = true;
                                         break;
