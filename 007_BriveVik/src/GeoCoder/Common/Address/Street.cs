@@ -100,9 +100,8 @@ namespace BriveVik.GeoCoder.Common.Address
                     }
 
                     // The pattern strips a leading run of non-letters, so "12a" yields extension
-                    // "a" and number "12". The range A-z also spans the characters between Z and
-                    // a, so those count as letters here.
-                    string sNoNumber = Regex.Replace(value, @"^[^A-za-z]+", "");
+                    // "a" and number "12".
+                    string sNoNumber = Regex.Replace(value, @"^[^A-Za-z]+", "");
                     // When nothing is left after the leading run, the whole value is the number;
                     // otherwise the extension text is removed from the value wherever it occurs.
                     string sHousenumberCorrect = string.IsNullOrEmpty(sNoNumber) ? value : value.Replace(sNoNumber, "").Trim();

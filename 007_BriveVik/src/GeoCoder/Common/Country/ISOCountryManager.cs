@@ -549,7 +549,7 @@ namespace BriveVik.GeoCoder.Common.Country
             if (erg.Count() == 0)
             {
                 erg = from country in m_Countries
-                      where country.TwoDigitShortcut.ToLowerInvariant() == CultureInfo.CurrentCulture.ThreeLetterISOLanguageName.ToLowerInvariant()
+                      where country.ThreeDigitShortcut.ToLowerInvariant() == CultureInfo.CurrentCulture.ThreeLetterISOLanguageName.ToLowerInvariant()
                       select country;
             }
 
