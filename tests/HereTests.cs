@@ -85,6 +85,28 @@ namespace ZenleVex.Tests
         }
 
         [Fact]
+        public async Task CountryOfTheAnswerIsKeptUnderAnotherCulture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            using (StartService())
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+                try
+                {
+                    var known = Item("Friedrich-Ebert-Str.", "79", "14469", "Potsdam");
+                    await Coder("ZV-1001").Process(known, false);
+                    Assert.False(known.IsExcluded);
+                    var res = Assert.Single(known.Results);
+                    Assert.Equal(("Germany", 276), (res.Address.CountryName, res.Address.CountryISO));
+                }
+                finally
+                {
+                    System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                }
+            }
+        }
+
+        [Fact]
         public async Task UsedUpVolumeRefusesTheNextJob()
         {
             using (StartService())

@@ -168,12 +168,11 @@ namespace BriveVik.GeoCoder.GeoProvider.Here
                             }
                             else
                             {
-                                // Outside a de-DE culture the country value is passed to the
-                                // CultureInfo constructor, which throws CultureNotFoundException
-                                // for names it does not know; the outer catch then marks the whole
-                                // item as excluded.
-                                var ci = new CultureInfo(country);
-                                res.Address.CountryName = ci.EnglishName;
+                                // Outside a de-DE culture the English name of the country the
+                                // value matches is stored; a value the country list does not know
+                                // is kept as it came.
+                                var ci = GetItem(GetIsoCodeByName(country));
+                                res.Address.CountryName = ci == null ? country : ci.Names["en"];
                             }
                             //Language zuerst
                             int iso = this.GetIsoCodeByName(res.Address.CountryName);
