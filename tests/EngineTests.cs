@@ -274,14 +274,21 @@ namespace ZenleVex.Tests
             string dumps = Path.Combine(m_Geocoded.Folder, "dump");
             Directory.CreateDirectory(dumps);
             app.Debug.FilePath = dumps;
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
             try
             {
+                app.Debug.CreateDump();
+                // again under a culture whose short date has slashes
+                app.Debug.FilePath = Directory.CreateDirectory(Path.Combine(dumps, "en-US")).FullName;
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
                 app.Debug.CreateDump();
             }
             finally
             {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
                 (app.ImportDataProvider, app.ExportDataProvider) = (null, null);
             }
+            Assert.Single(Directory.GetFiles(Path.Combine(dumps, "en-US"), "Dump_ZenleVex_3_*.ltdmp"));
             XElement dump = XElement.Load(Assert.Single(Directory.GetFiles(dumps, "Dump_ZenleVex_3_*.ltdmp")));
             Assert.Equal(4, dump.Descendants("adress").Count());
             Assert.Equal("HERE (Online)", dump.Descendants("geocoder").Single().Element("caption").Value);

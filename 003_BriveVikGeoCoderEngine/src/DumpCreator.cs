@@ -229,11 +229,8 @@ namespace BriveVik.GeoCoder.Engine
                     dtaTableInputStreet.Add(new XElement("Name", workItem.Address.Street.Name));
                     dtaTableInputStreet.Add(new XElement("Original", workItem.Address.Street.Original));
                     dtaTableInputStreet.Add(new XElement("Normalized", workItem.Address.Street.Normalized));
-                    // TokenCount on the street Tokens element is taken from the city, not the
-                    // street, so it may not match the number of Token children below it. The same
-                    // holds for every street token block in this method.
                     XElement dtaTableInputStreetToken = new XElement("Tokens",
-                        new XAttribute("TokenCount", workItem.Address.City.TokenCount));
+                        new XAttribute("TokenCount", workItem.Address.Street.TokenCount));
                     foreach(var tok in workItem.Address.Street.Tokens)
                         dtaTableInputStreetToken.Add(new XElement("Token", tok));
                     dtaTableInputStreet.Add(dtaTableInputStreetToken);
@@ -276,7 +273,7 @@ namespace BriveVik.GeoCoder.Engine
                         dtaTableInputModifiedStreet.Add(new XElement("Normalized", workItem.ModifiedAddress.Street.Normalized));
 
                         XElement dtaTableInputModifiedStreetToken = new XElement("Tokens",
-                            new XAttribute("TokenCount", workItem.ModifiedAddress.City.TokenCount));
+                            new XAttribute("TokenCount", workItem.ModifiedAddress.Street.TokenCount));
                         foreach (var tok in workItem.ModifiedAddress.Street.Tokens)
                             dtaTableInputModifiedStreetToken.Add(new XElement("Token", tok));
 
@@ -340,7 +337,7 @@ namespace BriveVik.GeoCoder.Engine
                         dtaTableResultT01.Add(new XElement("Original", result.Address.Street.Original));
                         dtaTableResultT01.Add(new XElement("Normalized", result.Address.Street.Normalized));
                         XElement dtaTableResultT02 = new XElement("Tokens",
-                            new XAttribute("TokenCount", result.Address.City.TokenCount));
+                            new XAttribute("TokenCount", result.Address.Street.TokenCount));
                         foreach (var tok in result.Address.Street.Tokens)
                             dtaTableResultT02.Add(new XElement("Token", tok));
                         dtaTableResultT01.Add(dtaTableResultT02);
@@ -390,7 +387,7 @@ namespace BriveVik.GeoCoder.Engine
                             dtaTableResultModifiedStreet.Add(new XElement("Normalized", result.ModifiedAddress.Street.Normalized));
 
                             XElement dtaTableResultModifiedStreetToken = new XElement("Tokens",
-                                new XAttribute("TokenCount", result.ModifiedAddress.City.TokenCount));
+                                new XAttribute("TokenCount", result.ModifiedAddress.Street.TokenCount));
 
                             foreach (var tok in result.ModifiedAddress.Street.Tokens)
                                 dtaTableResultModifiedStreetToken.Add(new XElement("Token", tok));
@@ -484,15 +481,14 @@ namespace BriveVik.GeoCoder.Engine
             // system, configuration, then data.
             doc.Add(dtaData);
 
-            // The file name is built from the current culture's short date, so its separators
-            // depend on the user's regional settings; a culture using "/" would put a path
-            // separator into the name. DateTime.Now is read four times, so a run that crosses a
-            // second or minute boundary can stamp parts from different moments.
+            // The date is written in one fixed form whatever the regional settings, so no culture
+            // puts a path separator into the name; the clock is read once for all parts.
+            DateTime now = DateTime.Now;
             file = FilePath + "\\" + FileName +
-                    "_" + DateTime.Now.ToShortDateString() +
-                    "_" + DateTime.Now.Hour +
-                    "_" + DateTime.Now.Minute +
-                    "_" + DateTime.Now.Second +
+                    "_" + now.ToString("dd.MM.yyyy", CultureInfo.InvariantCulture) +
+                    "_" + now.Hour +
+                    "_" + now.Minute +
+                    "_" + now.Second +
                     ".ltdmp";
 
             // An existing file with the same name is removed first, so two dumps created within
