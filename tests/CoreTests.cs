@@ -218,6 +218,9 @@ namespace ZenleVex.Tests
 
         class Process : SingleGeoCoderProcess
         {
+            // -1: no transaction count, as for a geocoder that is no web service
+            public int Transactions = -1;
+            protected override Task<int> GetAvalibleTransactions() => Task.FromResult(Transactions);
         }
 
         /// <summary>
@@ -277,6 +280,27 @@ namespace ZenleVex.Tests
             // The excluded item is counted once, not again in the second run.
             Assert.Equal(new[] { 4, 2, 1, 1 }, new[] { s.AddressProcessed, s.GoodResults, s.AmbiguousResults, s.ErrorResults });
             // Unhooks its FilterManager from the shared criteria.
+            process.Dispose();
+        }
+
+        [Fact]
+        public async Task DeclinedFurtherRunDoesNotStopTheNextProcess()
+        {
+            var process = new Process { Transactions = 100 };
+            process.GeoCoderDefinition.GeoCoders = new Dictionary<int, IGeoCoder> { { 0, new TestGeoCoder() } };
+            process.GeoCoderDefinition.MaximumOfRuns = 2;
+            process.AddressPreparation.LoadFile();
+            // The user declines the further run for the ambiguous "Ring", then geocodes anew.
+            process.BeforeNextRun += (s, e) => e.Cancel = true;
+            foreach (var street in new[] { "Ring", "Hauptstraße" })
+            {
+                process.ResetGeoCoderProcess();
+                var item = new GeoCoderItem(Addr(street, "1", "10115", "Berlin"));
+                process.ProcessList.WorkItems.Add(item);
+                await process.ProcessAddresses();
+                Assert.Equal(1, item.Runs);
+            }
+            Assert.Equal(1, process.Statistic.GoodResults);
             process.Dispose();
         }
     }

@@ -257,6 +257,8 @@ namespace BriveVik.GeoCoder.GeoCoderProcess
 
                 Running = true;
                 InitStatistic();
+                // A cancel from an earlier call does not stop this one.
+                nextRunArgs.Cancel = false;
 
                 // Runs are numbered from 1, so MaxRun of 0 skips geocoding entirely and only the
                 // completion event fires.
@@ -289,9 +291,6 @@ namespace BriveVik.GeoCoder.GeoCoderProcess
                             }
                             else
                             {
-                                // nextRunArgs lives for the whole process and Cancel is never
-                                // reset here, so once set it also stops any later call of
-                                // ProcessAddresses.
                                 nextRunArgs.Cancel = true;
                             }
                         }
