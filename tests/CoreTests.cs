@@ -102,6 +102,10 @@ namespace ZenleVex.Tests
             Assert.Equal(100, exact.FullRatingPercent);
             Assert.Equal(ResultState.ExactMatch, item.State);
 
+            // A single result above the threshold is a match, one below it is not.
+            Assert.True(manager.CompareAddresses(rate(new[] { Res("Hauptstraße", "12", "10115", "Berlin") })));
+            Assert.False(manager.CompareAddresses(rate(new[] { Res("Nebenstraße", "12", "10115", "Berlin") })));
+
             // A tie at the top keeps the first; 80 (wrong house number) is not below the threshold.
             var first = Res("Hauptstraße", "12", "10115", "Berlin");
             item = rate(new[] { first, Res("hauptstraße", "12", "10115", "BERLIN"), Res("Hauptstraße", "14", "10115", "Berlin") });
@@ -132,10 +136,16 @@ namespace ZenleVex.Tests
             {
                 manager.WriteFilterSettings(file);
                 var loaded = NewManager();
+                var zip = loaded.Filter["Postleitzahl"];
+                var weight = zip.GetPercentageControl().Controls.OfType<NumericUpDown>().Single();
                 loaded.ReadFilterSettings(file);
                 Assert.Equal(65, loaded.MinPercentageValue);
                 Assert.Equal(new[] { 0, 40, 10, 30, 20 }, loaded.Filter.Values.Select(f => f.GetFilterParameter("percentage")));
                 Assert.False(loaded.Filter["Hausnummer"].UseFilter);
+                // The weight control shows the loaded weight; cancelling goes back to the one before.
+                Assert.Equal(40, weight.Value);
+                zip.RestoreValues();
+                Assert.Equal(25, zip.GetFilterParameter("percentage"));
 
                 File.WriteAllText(file, "<settings><setting name=\"MinPercentageComparer\" value=\"50\" /></settings>");
                 Assert.Throws<InvalidDataException>(() => loaded.ReadFilterSettings(file));

@@ -182,6 +182,15 @@ namespace BriveVik.GeoCoder.Filter
                   int.Parse(parameterElements.ElementAt(i).Attribute("value").Value);
       }
 
+      // The weight control shows the loaded weight; set past num_ValueChanged, so the snapshot
+      // above stays the one RestoreValues puts back.
+      if (this.num != null)
+      {
+        this.num.ValueChanged -= num_ValueChanged;
+        this.num.Value = this.UseFilter ? this.Parameters["percentage"] : 0;
+        this.num.ValueChanged += num_ValueChanged;
+      }
+
       this.UpdatePropertyPageUI();
     }
 

@@ -118,7 +118,7 @@ namespace BriveVik.GeoCoder.Filter
       foreach (var item in settings)
       {
         if (item.Attribute("name").Value == "MinPercentageComparer")
-          this.m_MinPercentageValue = Convert.ToDouble(item.Attribute("value").Value);
+          this.m_MinPercentageValue = Convert.ToDouble(item.Attribute("value").Value, System.Globalization.CultureInfo.InvariantCulture);
       }
 
       var filters = from f in xDoc.Descendants("filter")
@@ -238,7 +238,8 @@ namespace BriveVik.GeoCoder.Filter
           return false;
       }
 
-      return false;
+      // A single result counts as matched unless it scored below the threshold.
+      return itm.Results.Count == 1 && !itm.Results[0].IsDropped;
     }
 
     public void Initialize(IEnumerable<IFilter> filter)
