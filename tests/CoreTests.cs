@@ -102,6 +102,10 @@ namespace ZenleVex.Tests
             Assert.Equal(100, exact.FullRatingPercent);
             Assert.Equal(ResultState.ExactMatch, item.State);
 
+            // A single result above the threshold is a match, one below it is not.
+            Assert.True(manager.CompareAddresses(rate(new[] { Res("Hauptstraße", "12", "10115", "Berlin") })));
+            Assert.False(manager.CompareAddresses(rate(new[] { Res("Nebenstraße", "12", "10115", "Berlin") })));
+
             // A tie at the top keeps the first; 80 (wrong house number) is not below the threshold.
             var first = Res("Hauptstraße", "12", "10115", "Berlin");
             item = rate(new[] { first, Res("hauptstraße", "12", "10115", "BERLIN"), Res("Hauptstraße", "14", "10115", "Berlin") });
@@ -132,10 +136,16 @@ namespace ZenleVex.Tests
             {
                 manager.WriteFilterSettings(file);
                 var loaded = NewManager();
+                var zip = loaded.Filter["Postleitzahl"];
+                var weight = zip.GetPercentageControl().Controls.OfType<NumericUpDown>().Single();
                 loaded.ReadFilterSettings(file);
                 Assert.Equal(65, loaded.MinPercentageValue);
                 Assert.Equal(new[] { 0, 40, 10, 30, 20 }, loaded.Filter.Values.Select(f => f.GetFilterParameter("percentage")));
                 Assert.False(loaded.Filter["Hausnummer"].UseFilter);
+                // The weight control shows the loaded weight; cancelling goes back to the one before.
+                Assert.Equal(40, weight.Value);
+                zip.RestoreValues();
+                Assert.Equal(25, zip.GetFilterParameter("percentage"));
 
                 File.WriteAllText(file, "<settings><setting name=\"MinPercentageComparer\" value=\"50\" /></settings>");
                 Assert.Throws<InvalidDataException>(() => loaded.ReadFilterSettings(file));
@@ -228,6 +238,9 @@ namespace ZenleVex.Tests
 
         class Process : SingleGeoCoderProcess
         {
+            // -1: no transaction count, as for a geocoder that is no web service
+            public int Transactions = -1;
+            protected override Task<int> GetAvalibleTransactions() => Task.FromResult(Transactions);
         }
 
         /// <summary>
@@ -291,6 +304,27 @@ namespace ZenleVex.Tests
             process.GeoCoderDefinition.SetCurrentGeoCoder(other);
             Assert.Same(other, process.GeoCoderDefinition.CurrentGeoCoder);
             // Unhooks its FilterManager from the shared criteria.
+            process.Dispose();
+        }
+
+        [Fact]
+        public async Task DeclinedFurtherRunDoesNotStopTheNextProcess()
+        {
+            var process = new Process { Transactions = 100 };
+            process.GeoCoderDefinition.GeoCoders = new Dictionary<int, IGeoCoder> { { 0, new TestGeoCoder() } };
+            process.GeoCoderDefinition.MaximumOfRuns = 2;
+            process.AddressPreparation.LoadFile();
+            // The user declines the further run for the ambiguous "Ring", then geocodes anew.
+            process.BeforeNextRun += (s, e) => e.Cancel = true;
+            foreach (var street in new[] { "Ring", "Hauptstraße" })
+            {
+                process.ResetGeoCoderProcess();
+                var item = new GeoCoderItem(Addr(street, "1", "10115", "Berlin"));
+                process.ProcessList.WorkItems.Add(item);
+                await process.ProcessAddresses();
+                Assert.Equal(1, item.Runs);
+            }
+            Assert.Equal(1, process.Statistic.GoodResults);
             process.Dispose();
         }
     }
