@@ -250,8 +250,13 @@ namespace ZenleVex.Tests
             {
                 OpenAtColumns();
                 var geocoding = NextTo<Page05_Geocoding>();
+                // a criterion with a second settings page still has one weight
+                var filters = GeoCoderApplication.Current.GeoCoderProcess.FilterManager.Filter.Where(f => f.Key != "Land").Select(f => f.Value).ToArray();
+                filters[0].PropertyPages.Add(new WizardPage());
                 Find<Button>(geocoding, "btnFilter").PerformClick();
+                filters[0].PropertyPages.RemoveAt(1);
                 var criteria = Assert.IsType<Page04_Filter>(Current);
+                Assert.Equal(filters.Length, FindAll(criteria).OfType<NumericUpDown>().Count(n => n.Name != "numTotalPercent"));
                 NumericUpDown weight = FindAll(criteria).OfType<NumericUpDown>().First(n => n.Name != "numTotalPercent");
                 weight.Value += 1;
                 m_Wizard.GoNext();
@@ -263,6 +268,25 @@ namespace ZenleVex.Tests
                 m_Wizard.GoNext();
                 Assert.Same(geocoding, Current);
                 Assert.DoesNotContain(criteria, m_Wizard.Pages);
+            });
+        }
+
+        [Fact]
+        public void Import_FailedQuotaRequestIsReported_NextWorksAgain()
+        {
+            Run(() =>
+            {
+                OpenAtColumns();
+                m_Wizard.GoBack();
+                WizardPage table = Current;
+                m_Service.Dispose();
+                m_Wizard.GoNext();
+                Pump(() => m_Messages.Count > 0);
+                Assert.Equal(new[] { "Fehler" }, m_Messages);
+                Assert.Same(table, Current);
+
+                StartService();
+                NextTo<Page02_AssignColumns>();
             });
         }
 
@@ -310,6 +334,11 @@ namespace ZenleVex.Tests
                 Assert.Equal(2, candidates.Items.Count);
                 Result chosen = Item("2").Results[1];
                 candidates.Items[1].Selected = true;
+                m_Answer = title => DialogResult.No;
+                m_Wizard.GoNext();
+                Assert.Same(conflicts, Current);
+                Assert.Equal(ResultState.AmbiguousMatch, Item("2").State);
+                m_Answer = title => DialogResult.Yes;
                 NextTo<Page08_DataExport>();
 
                 Assert.Contains("Speichern", m_Messages);
@@ -343,6 +372,56 @@ namespace ZenleVex.Tests
                 string[] finished = File.ReadAllLines(file);
                 Assert.Equal(3, finished.Length);
                 Assert.Contains(finished, l => l.StartsWith("1;") && l.Contains("52"));
+                Assert.True(GeoCoderApplication.Current.GeoCoderProcess.IsResultExported);
+            });
+        }
+
+        [Fact]
+        public void Export_AFailedSetIsReportedAndStopsTheExport_AFurtherExportToTheClipboardWorks()
+        {
+            Run(() =>
+            {
+                OpenAtColumns();
+                Geocode();
+                // the process is shared with the other tests' exports
+                GeoCoderApplication.Current.GeoCoderProcess.IsResultExported = false;
+                var export = NextTo<Page08_DataExport>();
+                foreach (ListViewItem item in Find<ListView>(export, "lstExportProviders").Items)
+                    item.Selected = item.Text == "Textdatei";
+                m_Wizard.GoNext();
+                FindAll(Current).OfType<TextBox>().First().Text = Path.Combine(m_Dir, "ergebnis.csv");
+                // a folder has the name of the file for the not geocoded rows
+                Directory.CreateDirectory(Path.Combine(m_Dir, "ergebnis_NichtErfolgreich.csv"));
+                var options = NextTo<Page09_DataExportOptions>();
+                foreach (CheckBox set in FindAll(Find<GroupBox>(options, "grpSets")).OfType<CheckBox>())
+                    set.Checked = set.Name == "chkFinished" || set.Name == "chkUnfinished" || set.Name == "chkStatistic";
+                var exporting = NextTo<Page10_ExportingData>();
+                Label status = Find<Label>(exporting, "lblExport2");
+                Pump(() => m_Messages.Contains("Fehler") && m_Wizard.PanelBottom.Controls["btnNewGeoCoding"].Enabled);
+
+                Assert.Equal("Fehler beim Exportieren aufgetreten.", status.Text);
+                Assert.Single(m_Messages, "Fehler");
+                Assert.False(GeoCoderApplication.Current.GeoCoderProcess.IsResultExported);
+                Assert.False(File.Exists(Path.Combine(m_Dir, "ergebnis_Statistik.csv")));
+
+                // Beenden, but the result is not exported: answered No, the wizard stays, Beenden too
+                m_Answer = title => DialogResult.No;
+                m_Wizard.FinishButton.PerformClick();
+                Assert.True(m_Wizard.Visible && m_Wizard.FinishButton.Enabled);
+                m_Answer = title => DialogResult.Yes;
+
+                // back to the format, the clipboard now
+                while (!(Current is Page08_DataExport))
+                    m_Wizard.GoBack();
+                foreach (ListViewItem item in Find<ListView>(Current, "lstExportProviders").Items)
+                    item.Selected = item.Text == "Zwischenablage";
+                options = NextTo<Page09_DataExportOptions>();
+                foreach (CheckBox set in FindAll(Find<GroupBox>(options, "grpSets")).OfType<CheckBox>())
+                    set.Checked = set.Name == "chkFinished";
+                Clipboard.SetText("leer");
+                NextTo<Page10_ExportingData>();
+                Assert.Contains("Platz der Republik 1", Clipboard.GetText());
+                Assert.Equal("Exportvorgang erfolgreich abgeschlossen.", status.Text);
                 Assert.True(GeoCoderApplication.Current.GeoCoderProcess.IsResultExported);
             });
         }

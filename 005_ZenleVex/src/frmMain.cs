@@ -135,7 +135,7 @@ namespace ZenleVex
 
                 if ((GeoCoderApplication.Current.PLZColumn == null) && (GeoCoderApplication.Current.CityColumn == null)) return false;
 
-                return false;
+                return true;
             }
         }
 

@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using BriveVik.Common;
 using BriveVik.Common.Controls.Wizard;
+using BriveVik.Common.Logging;
 using BriveVik.Data;
 using BriveVik.GeoCoder.Common;
 using BriveVik.GeoCoder.Engine;
@@ -207,7 +208,19 @@ namespace ZenleVex.Pages
                 _IsValidating = true;
                 // While the quota request is pending, _IsValidating makes any further Next press
                 // cancel at once instead of starting a second request.
-                GeoCoderTransactionInfo info = await ((IGeoCoderWeb)coder).GetTransactionInfo();
+                GeoCoderTransactionInfo info;
+                try
+                {
+                    info = await ((IGeoCoderWeb)coder).GetTransactionInfo();
+                }
+                catch (Exception ex)
+                {
+                    // A failed request (e.g. no connection) is reported; the user stays on the page
+                    // and may press Next again.
+                    _IsValidating = false;
+                    TraceHelper.DisplayError(this, ex, ex.Message);
+                    return;
+                }
                 _IsValidating = false;
                 // Rows beyond the remaining online quota block the step; the user stays on the
                 // page. For example, 12000 rows against 15000 available passes this check but

@@ -89,7 +89,7 @@ namespace ZenleVex.Pages
                 // The "Land" criterion (compared case-insensitively) gets no weight control, so it
                 // never counts toward the 100 percent.
                 if (string.Compare(fil.Key, "Land", StringComparison.InvariantCultureIgnoreCase) != 0)
-                    foreach (WizardPage page in fil.Value.PropertyPages)
+                    if (fil.Value.PropertyPages.Count > 0)
                         PercentageControlList.Add(fil.Value.GetPercentageControl());
             }
 
@@ -132,7 +132,7 @@ namespace ZenleVex.Pages
             foreach (var fil in GeoCoderApplication.Current.GeoCoderProcess.FilterManager.Filter)
             {
                 if (string.Compare(fil.Key, "Land", StringComparison.InvariantCultureIgnoreCase) != 0)
-                    foreach (WizardPage page in fil.Value.PropertyPages)
+                    if (fil.Value.PropertyPages.Count > 0)
                         if (fil.Value.Icon != null)
                             PercentageControlList.Add(fil.Value.GetPercentageControl());
             }

@@ -245,6 +245,7 @@ namespace ZenleVex.Pages
 
                 if (DialogResult.No == MessageBox.Show(MessageString, "Speichern", MessageBoxButtons.YesNo, MessageBoxIcon.Information, MessageBoxDefaultButton.Button2))
                 {
+                    e.Cancel = true;
                     return;
                 }
             }

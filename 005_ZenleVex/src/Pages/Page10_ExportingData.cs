@@ -59,15 +59,13 @@ namespace ZenleVex.Pages
             lblExport2.Text = "Daten werden exportiert...";
 
             // The clipboard target is exported on the UI thread rather than on a worker thread, so
-            // the page blocks until Run returns. The final status is then shown here, because
-            // nothing calls ThreadFinished on this path.
+            // the page blocks until Run returns. As in RunProcess, an earlier failure is cleared
+            // first and ThreadFinished shows the final status afterwards.
             if (GeoCoderApplication.Current.ExportDataProvider.Title == "Zwischenablage")
             {
+                HasException = false;
                 Run();
-                if (HasException)
-                    UpdateExportProgress("Abgeschlossen", "Fehler beim exportieren aufgetreten.", true);
-                else
-                    UpdateExportProgress("Abgeschlossen", "Exportvorgang erfolgreich abgeschlossen.", true);
+                ThreadFinished();
             }
             else
             {
@@ -146,13 +144,13 @@ namespace ZenleVex.Pages
             }
             catch (FileAlreadyOpenedException ex)
             {
-                ThreadFinished();
                 ShowException(ex, true);
+                ThreadFinished();
             }
             catch (Exception ex)
             {
-                ThreadFinished();
                 ShowException(ex, false);
+                ThreadFinished();
             }
         }
 
@@ -175,13 +173,13 @@ namespace ZenleVex.Pages
             }
             catch (FileAlreadyOpenedException ex)
             {
-                ThreadFinished();
                 ShowException(ex, true);
+                ThreadFinished();
             }
             catch (Exception ex)
             {
-                ThreadFinished();
                 ShowException(ex, false);
+                ThreadFinished();
             }
         }
 
@@ -204,13 +202,13 @@ namespace ZenleVex.Pages
             }
             catch (FileAlreadyOpenedException ex)
             {
-                ThreadFinished();
                 ShowException(ex, true);
+                ThreadFinished();
             }
             catch (Exception ex)
             {
-                ThreadFinished();
                 ShowException(ex, false);
+                ThreadFinished();
             }
         }
 
@@ -233,13 +231,13 @@ namespace ZenleVex.Pages
             }
             catch (FileAlreadyOpenedException ex)
             {
-                ThreadFinished();
                 ShowException(ex, true);
+                ThreadFinished();
             }
             catch (Exception ex)
             {
-                ThreadFinished();
                 ShowException(ex, false);
+                ThreadFinished();
             }
         }
 
@@ -349,12 +347,12 @@ namespace ZenleVex.Pages
             }
             catch (Exception ex)
             {
-                ThreadFinished();
                 var useMsgBox = false;
                 if (ex is IOException)
                     useMsgBox = true;
 
                 ShowException(ex, useMsgBox);
+                ThreadFinished();
             }
             finally
             {
