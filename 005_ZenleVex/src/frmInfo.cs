@@ -81,10 +81,12 @@ namespace ZenleVex
 
         private void btnDocumentation_Click(object sender, EventArgs e)
         {
-            Process pdf = new Process();
-            // The PDF opens through its shell file association in the registered viewer.
-            pdf.StartInfo = new ProcessStartInfo(System.Windows.Forms.Application.StartupPath + "\\Help\\Dokumentation.pdf");
-            pdf.Start();
+            using (Process pdf = new Process())
+            {
+                // The PDF opens through its shell file association in the registered viewer.
+                pdf.StartInfo = new ProcessStartInfo(System.Windows.Forms.Application.StartupPath + "\\Help\\Dokumentation.pdf");
+                pdf.Start();
+            }
         }
 
         private void btnCheckForUpdates_Click(object sender, EventArgs e)
@@ -98,10 +100,12 @@ namespace ZenleVex
                 if (MessageBox.Show(this, message, "Neues Servicepack verfügbar",
                                     MessageBoxButtons.YesNo, MessageBoxIcon.Information) == DialogResult.Yes)
                 {
-                    var ps = new Process();
-                    // A URL as FileName opens through the shell, normally in the default browser.
-                    ps.StartInfo.FileName = GeoCoderApplication.Current.Version.DownloadUrl;
-                    ps.Start();
+                    using (var ps = new Process())
+                    {
+                        // A URL as FileName opens through the shell, normally in the default browser.
+                        ps.StartInfo.FileName = GeoCoderApplication.Current.Version.DownloadUrl;
+                        ps.Start();
+                    }
                 }
             }
             else
@@ -115,9 +119,11 @@ namespace ZenleVex
 
         private void button1_Click(object sender, EventArgs e)
         {
-            frmProxyCredentials wizard = new frmProxyCredentials();
-            // The owner is whatever form is active at this moment, not necessarily this dialog.
-            wizard.ShowDialog(Form.ActiveForm);
+            using (frmProxyCredentials wizard = new frmProxyCredentials())
+            {
+                // The owner is whatever form is active at this moment, not necessarily this dialog.
+                wizard.ShowDialog(Form.ActiveForm);
+            }
         }
 
         private void lblPrivacy_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)

@@ -214,13 +214,15 @@ namespace ZenleVex
 
         private void btnOptions_Click(object sender, System.EventArgs e)
         {
-            frmOptions options = new frmOptions();
-            options.FormBorderStyle = FormBorderStyle.FixedDialog;
-            options.StartPosition = FormStartPosition.CenterParent;
-            options.TopMost = false;
-            options.ControlBox = true;
-            options.Text = "Einstellungen";
-            options.ShowDialog(this);
+            using (frmOptions options = new frmOptions())
+            {
+                options.FormBorderStyle = FormBorderStyle.FixedDialog;
+                options.StartPosition = FormStartPosition.CenterParent;
+                options.TopMost = false;
+                options.ControlBox = true;
+                options.Text = "Einstellungen";
+                options.ShowDialog(this);
+            }
         }
 
         /// <summary>

@@ -60,6 +60,7 @@ namespace ZenleVex.Pages
             ParentWizard.PanelBottom.Controls["btnOptions"].Visible = false;
 
             lstProviders.Items.Clear();
+            imageList1.Images.Clear();
             foreach (IDataProvider provider in DataProviders.Import)
             {
                 if (provider.CanUseProvider == true)

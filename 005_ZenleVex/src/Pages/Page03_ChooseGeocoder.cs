@@ -130,8 +130,7 @@ namespace ZenleVex.Pages {
         /// beim Auswählen des "Weiter" Buttons
         /// </summary>
         private void Page03_ChooseGeocoder_NextPressed(object sender, System.ComponentModel.CancelEventArgs e) {
-            // The cursor is reset on the early cancel and at the end, but not when `e.Cancel` is
-            // set from CanNext.
+            // The cursor is reset on both cancels and at the end.
             this.Cursor = System.Windows.Forms.Cursors.WaitCursor;
 
             GeoCoderApplication.Current.GeoCoderManager.SelectedGeoCoder.Clear();
@@ -167,7 +166,10 @@ namespace ZenleVex.Pages {
 
             e.Cancel = !this.CanNext;
 
-            if (e.Cancel) return;
+            if (e.Cancel) {
+                this.Cursor = System.Windows.Forms.Cursors.Default;
+                return;
+            }
 
             // entferne die bisherigen Wizard Seiten
             foreach (WizardPage pWizardPage in m_ProviderPages) {
@@ -188,7 +190,8 @@ namespace ZenleVex.Pages {
                     m_ProviderPages.Add(pWizard);
                     this.ParentWizard.Pages.Insert(iPosition, pWizard);
                     // Each inserted provider page rebuilds or resets the GeoCoderProcess when it
-                    // is left with Next.
+                    // is left with Next; removed first, so a page inserted again keeps one handler.
+                    pWizard.NextPressed -= new System.ComponentModel.CancelEventHandler(InitGeocoder);
                     pWizard.NextPressed += new System.ComponentModel.CancelEventHandler(InitGeocoder);
                     iPosition++;
                 }
@@ -209,8 +212,9 @@ namespace ZenleVex.Pages {
             }
             else {
                 ParentWizard.NextPage = ParentWizard.GetPage(ParentWizard.GetPageIndex(this) + 1);
-                // A handler is added each time this branch runs and is never removed, so after
-                // several passes InitGeocoder can run more than once per click.
+                // Removed before it is added, so after several passes InitGeocoder still runs once
+                // per click.
+                ParentWizard.NextPage.NextPressed -= new System.ComponentModel.CancelEventHandler(InitGeocoder);
                 ParentWizard.NextPage.NextPressed += new System.ComponentModel.CancelEventHandler(InitGeocoder);
             }
 
@@ -251,7 +255,10 @@ namespace ZenleVex.Pages {
                 }
                 catch (Exception ex) {
                     TraceHelper.DisplayError(this, ex);
-                    CanNext = false;
+                    // The half-built process is dropped and the step refused, so Next builds it anew.
+                    GeoCoderApplication.Current.GeoCoderProcess?.Dispose();
+                    GeoCoderApplication.Current.GeoCoderProcess = null;
+                    ((System.ComponentModel.CancelEventArgs)e).Cancel = true;
                 }
             }
             else {
@@ -279,6 +286,7 @@ namespace ZenleVex.Pages {
 
             // Liste mit Geo Coder löschen
             lstGeoCoder.Items.Clear();
+            imageList1.Images.Clear();
 
 
             CanNext = true;
@@ -310,8 +318,7 @@ namespace ZenleVex.Pages {
             foreach (System.Collections.Generic.KeyValuePair<string, string> item in geoCoder) {
                 IGeoCoder pGeoCoder = GeoCoderApplication.Current.GeoCoderManager.GetGeoProvider(item.Key);
 
-                // A new image is appended on every activation and imageList1 is never cleared, so
-                // ImageIndex points at the newest copy of the icon.
+                // imageList1 is cleared on every activation, so ImageIndex points at this icon.
                 imageList1.Images.Add(pGeoCoder.Icon);
                 System.Windows.Forms.ListViewItem element = new System.Windows.Forms.ListViewItem(pGeoCoder.Name);
                 element.Tag = item.Key;

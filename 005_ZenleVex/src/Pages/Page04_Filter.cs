@@ -264,26 +264,28 @@ namespace ZenleVex.Pages
                 {
                     TraceHelper.TraceInformation("Bewertungseinstellungen werden gespeichert!");
 
-                    SaveFileDialog saveFileDialog = new SaveFileDialog();
-                    saveFileDialog.Title = "Bewertungseinstellungen speichern";
-                    saveFileDialog.Filter = "ZenleVex Bewertungskriterien (*.ltrate)|*.ltrate";
-                    saveFileDialog.RestoreDirectory = true;
-
-                    if (DialogResult.OK == saveFileDialog.ShowDialog())
+                    using (SaveFileDialog saveFileDialog = new SaveFileDialog())
                     {
-                        string path = saveFileDialog.FileName;
-                        try
+                        saveFileDialog.Title = "Bewertungseinstellungen speichern";
+                        saveFileDialog.Filter = "ZenleVex Bewertungskriterien (*.ltrate)|*.ltrate";
+                        saveFileDialog.RestoreDirectory = true;
+
+                        if (DialogResult.OK == saveFileDialog.ShowDialog())
                         {
-                            // A failing write is reported with a generic message box and traced.
-                            // The page carries on either way.
-                            GeoCoderApplication.Current.GeoCoderProcess.FilterManager.WriteFilterSettings(path);
-                            TraceHelper.TraceInformation("Bewertungseinstellungen erfolgreich gespeichert!");
-                            MessageBox.Show("Bewertungseinstellungen erfolgreich gespeichert!", "Erfolgreich gespeichert", MessageBoxButtons.OK, MessageBoxIcon.Information);
-                        }
-                        catch (Exception ex)
-                        {
-                            MessageBox.Show("Unbekannter Fehler!\n" , "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                            TraceHelper.TraceError(ex, true);
+                            string path = saveFileDialog.FileName;
+                            try
+                            {
+                                // A failing write is reported with a generic message box and traced.
+                                // The page carries on either way.
+                                GeoCoderApplication.Current.GeoCoderProcess.FilterManager.WriteFilterSettings(path);
+                                TraceHelper.TraceInformation("Bewertungseinstellungen erfolgreich gespeichert!");
+                                MessageBox.Show("Bewertungseinstellungen erfolgreich gespeichert!", "Erfolgreich gespeichert", MessageBoxButtons.OK, MessageBoxIcon.Information);
+                            }
+                            catch (Exception ex)
+                            {
+                                MessageBox.Show("Unbekannter Fehler!\n" , "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                TraceHelper.TraceError(ex, true);
+                            }
                         }
                     }
                 }

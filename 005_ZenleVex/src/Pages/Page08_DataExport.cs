@@ -116,9 +116,10 @@ namespace ZenleVex.Pages {
 
 		private void Page08_DataExport_PageActivating( object sender, EventArgs e ) {
             this.ParentWizard.CaptionImage = Resources.Page8_CaptionImage;
-			// The list is rebuilt on every activation. Icons are appended to the image list
-			// without clearing it, and each item's index points at the icon just added.
+			// The list and its image list are rebuilt on every activation; each item's index
+			// points at the icon just added.
 			this.lstExportProviders.Items.Clear();
+			this.imageList1.Images.Clear();
 			foreach( IDataWriter provider in DataProviders.Export ) {
 				this.imageList1.Images.Add( provider.Icon );
 				ListViewItem item = new ListViewItem(provider.Title);
@@ -183,8 +184,9 @@ namespace ZenleVex.Pages {
 					foreach( WizardPage page in selectedProvider.ExportPropertyPages ) {
 						m_ExportProviderPages.Add( page );
 						this.ParentWizard.Pages.Insert( insertPosition, page );
-						// This handler is attached on every insertion; pages from the stored
-						// writer that are inserted again get it once more.
+						// Removed before it is attached, so pages from the stored writer that are
+						// inserted again keep one subscription.
+						page.PageActivating -= new EventHandler(ExportProviderPage_PageActivating);
 						page.PageActivating += new EventHandler(ExportProviderPage_PageActivating);
 						insertPosition++;
 					}
@@ -201,7 +203,9 @@ namespace ZenleVex.Pages {
                     TraceHelper.TraceInformation("Info: ExportProvider => " + GeoCoderApplication.Current.ExportDataProvider.Title, null);
 				}
 			}
-            catch { }
+            catch (Exception ex) {
+				TraceHelper.DisplayError(this, ex);
+			}
 		}
 
 		// Export-Providerseiten sollen nicht diese Funktionalität des ParentWizard zeigen
