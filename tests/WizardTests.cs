@@ -404,10 +404,11 @@ namespace ZenleVex.Tests
                 Assert.False(GeoCoderApplication.Current.GeoCoderProcess.IsResultExported);
                 Assert.False(File.Exists(Path.Combine(m_Dir, "ergebnis_Statistik.csv")));
 
-                // Beenden, but the result is not exported: answered No, the wizard stays, Beenden too
+                // Beenden, but the result is not exported: asked once, answered No, the wizard stays, Beenden too
                 m_Answer = title => DialogResult.No;
                 m_Wizard.FinishButton.PerformClick();
                 Assert.True(m_Wizard.Visible && m_Wizard.FinishButton.Enabled);
+                Assert.Single(m_Messages, "Warnung");
                 m_Answer = title => DialogResult.Yes;
 
                 // back to the format, the clipboard now

@@ -299,9 +299,15 @@ namespace BriveVik.Common.Controls.Wizard
         {
             // The page's answer is passed on: Finish handlers see a cancel the page requested.
             CancelEventArgs args = new CancelEventArgs();
+            // A page may end the application itself (Application.Exit): the dialog is then closed
+            // already, or its closing was refused, and is not asked for a second time.
+            bool closingRefused = false;
+            FormClosingEventHandler closing = (s, ce) => closingRefused = ce.Cancel;
+            FormClosing += closing;
             m_CurrentPage?.OnFinishPressed(args);
             Finish?.Invoke(this, args);
-            if (!args.Cancel)
+            FormClosing -= closing;
+            if (!args.Cancel && !IsDisposed && !closingRefused)
             {
                 DialogResult = DialogResult.OK;
                 Close();
