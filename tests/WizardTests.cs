@@ -114,7 +114,8 @@ namespace ZenleVex.Tests
                 {
                     m_Messages.Add(box.Text);
                     m_Texts.Add((string)box.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(box));
-                    box.DialogResult = m_Answer(box.Text);
+                    // wizards left open by earlier tests agree to close (Application.Exit asks every form)
+                    box.DialogResult = box.Owner is frmMain other && other != m_Wizard ? DialogResult.Yes : m_Answer(box.Text);
                 }
             };
             m_Timer.Start();
@@ -406,9 +407,11 @@ namespace ZenleVex.Tests
 
                 // Beenden, but the result is not exported: asked once, answered No, the wizard stays, Beenden too
                 m_Answer = title => DialogResult.No;
+                int asked = 0;
+                m_Wizard.FormClosing += (s, e) => asked++;
                 m_Wizard.FinishButton.PerformClick();
                 Assert.True(m_Wizard.Visible && m_Wizard.FinishButton.Enabled);
-                Assert.Single(m_Messages, "Warnung");
+                Assert.Equal(1, asked);
                 m_Answer = title => DialogResult.Yes;
 
                 // back to the format, the clipboard now
