@@ -374,6 +374,12 @@ namespace ZenleVex.Tests
                 Assert.Equal(3, finished.Length);
                 Assert.Contains(finished, l => l.StartsWith("1;") && l.Contains("52"));
                 Assert.True(GeoCoderApplication.Current.GeoCoderProcess.IsResultExported);
+
+                // back to the geocoder's page: Next starts the process anew, nothing of it is exported
+                while (!(Current is BriveVik.GeoCoder.GeoProvider.Here.HereMapsCredentialsPage))
+                    m_Wizard.GoBack();
+                m_Wizard.GoNext();
+                Assert.False(GeoCoderApplication.Current.GeoCoderProcess.IsResultExported);
             });
         }
 
@@ -384,8 +390,6 @@ namespace ZenleVex.Tests
             {
                 OpenAtColumns();
                 Geocode();
-                // the process is shared with the other tests' exports
-                GeoCoderApplication.Current.GeoCoderProcess.IsResultExported = false;
                 var export = NextTo<Page08_DataExport>();
                 foreach (ListViewItem item in Find<ListView>(export, "lstExportProviders").Items)
                     item.Selected = item.Text == "Textdatei";

@@ -51,6 +51,7 @@ namespace BriveVik.GeoCoder.GeoCoderProcess
             Items = new GeoCoderItemCollection();
             ProcessList = new GeoCoderProcessList();
             Statistic = CreateStatistic();
+            IsResultExported = false;
         }
 
         /// <summary>
