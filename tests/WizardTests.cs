@@ -197,6 +197,15 @@ namespace ZenleVex.Tests
             return page;
         }
 
+        /// <summary>
+        /// Goes on to the export page and selects the writer of this title there.
+        /// </summary>
+        private void ChooseExport(string title)
+        {
+            foreach (ListViewItem item in Find<ListView>(NextTo<Page08_DataExport>(), "lstExportProviders").Items)
+                item.Selected = item.Text == title;
+        }
+
         private static GeoCoderItem Item(object key)
         {
             return GeoCoderApplication.Current.GeoCoderProcess.ProcessList.WorkItems.Cast<GeoCoderItem>().Single(i => Equals(i.Address.Key, key));
@@ -356,9 +365,7 @@ namespace ZenleVex.Tests
             {
                 OpenAtColumns();
                 Geocode();
-                var export = NextTo<Page08_DataExport>();
-                foreach (ListViewItem item in Find<ListView>(export, "lstExportProviders").Items)
-                    item.Selected = item.Text == "Textdatei";
+                ChooseExport("Textdatei");
                 m_Wizard.GoNext();
                 string file = Path.Combine(m_Dir, "ergebnis.csv");
                 FindAll(Current).OfType<TextBox>().First().Text = file;
@@ -390,9 +397,7 @@ namespace ZenleVex.Tests
             {
                 OpenAtColumns();
                 Geocode();
-                var export = NextTo<Page08_DataExport>();
-                foreach (ListViewItem item in Find<ListView>(export, "lstExportProviders").Items)
-                    item.Selected = item.Text == "Textdatei";
+                ChooseExport("Textdatei");
                 m_Wizard.GoNext();
                 FindAll(Current).OfType<TextBox>().First().Text = Path.Combine(m_Dir, "ergebnis.csv");
                 // a folder has the name of the file for the not geocoded rows
@@ -421,8 +426,7 @@ namespace ZenleVex.Tests
                 // back to the format, the clipboard now
                 while (!(Current is Page08_DataExport))
                     m_Wizard.GoBack();
-                foreach (ListViewItem item in Find<ListView>(Current, "lstExportProviders").Items)
-                    item.Selected = item.Text == "Zwischenablage";
+                ChooseExport("Zwischenablage");
                 options = NextTo<Page09_DataExportOptions>();
                 foreach (CheckBox set in FindAll(Find<GroupBox>(options, "grpSets")).OfType<CheckBox>())
                     set.Checked = set.Name == "chkFinished";
@@ -443,9 +447,7 @@ namespace ZenleVex.Tests
                 GeoCoderApplication.Current.Export.Option = BriveVik.GeoCoder.Common.Export.ExportOptions.None;
                 OpenAtColumns();
                 Geocode();
-                var export = NextTo<Page08_DataExport>();
-                foreach (ListViewItem item in Find<ListView>(export, "lstExportProviders").Items)
-                    item.Selected = item.Text == "Zwischenablage";
+                ChooseExport("Zwischenablage");
                 var options = NextTo<Page09_DataExportOptions>();
                 var (update, combined, ambiguous) = (Find<RadioButton>(options, "rbUpdate"), Find<CheckBox>(options, "chkCombinedExport"), Find<CheckBox>(options, "chkAmbiguous"));
                 Assert.False(update.Enabled || combined.Enabled);
