@@ -176,11 +176,11 @@ namespace BriveVik.GeoCoder.Filter
           result.IsDropped = false;
       }
 
-      var countDropped = from d in itm.Results
+      var droppedItems = from d in itm.Results
                          where d.IsDropped == true
                          select d;
       // With one result, or with all of them dropped, the list is left unchanged.
-      if (itm.Results.Count > 1 && (countDropped.Count() != itm.Results.Count))
+      if (itm.Results.Count > 1 && (droppedItems.Count() != itm.Results.Count))
       {
         removeList = new List<Common.Result.Result>();
         foreach (var item in itm.Results.OrderBy(o => o.FullRatingPercent))
@@ -198,11 +198,11 @@ namespace BriveVik.GeoCoder.Filter
         if (itm.Results.Count() > 0)
         {
           removeList = new List<Common.Result.Result>();
-          // t is re-evaluated on every enumeration, so after removals it reflects the current
+          // byRating is re-evaluated on every enumeration, so after removals it reflects the current
           // list.
-          var t = itm.Results.OrderBy(o => o.FullRatingPercent);
-          double last = t.Last().FullRatingPercent;
-          foreach (var item in t)
+          var byRating = itm.Results.OrderBy(o => o.FullRatingPercent);
+          double last = byRating.Last().FullRatingPercent;
+          foreach (var item in byRating)
             if (item.FullRatingPercent < last)
               removeList.Add(item);
 
@@ -213,11 +213,11 @@ namespace BriveVik.GeoCoder.Filter
           }
 
           // Ties at the top score: only the first in order is kept.
-          if (t.Count() > 1)
+          if (byRating.Count() > 1)
           {
             removeList = new List<Common.Result.Result>();
             bool first = true;
-            foreach (var item in t)
+            foreach (var item in byRating)
               if (first)
                 first = false;
               else
