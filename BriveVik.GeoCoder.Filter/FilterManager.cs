@@ -155,7 +155,7 @@ namespace BriveVik.GeoCoder.Filter
           if (filter.Value.UseFilter && result.Ratings.ContainsKey(filter.Value.UniqueName))
           {
             // Weighted sum: weights 60 and 40 with ratings 100 and 50 give 60 + 0.4*50 = 80.
-            float filterPercent = (float)filter.Value.GetFilterParameter("percentage");
+            float filterPercent = filter.Value.GetFilterParameter("percentage");
 
             if (result.Ratings[filter.Value.UniqueName] == 100)
             {
