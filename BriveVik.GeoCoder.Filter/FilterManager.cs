@@ -291,29 +291,29 @@ namespace BriveVik.GeoCoder.Filter
       {
         if (e.PropertyChanged == "UseFilter")
         {
-          var filter = from f in this.m_Filters
+          var others = from f in this.m_Filters
                        where f.Value.UseFilter == true
                        select f;
 
           // On enable, the rule's own entry is excluded from the rules that give up share.
           if (e.UseFilter)
-            filter = from f in this.m_Filters
+            others = from f in this.m_Filters
                      where f.Value.UseFilter == true && f.Value.Name != e.Filter.Name
                      select f;
 
           // Throws DivideByZeroException when no other rule is active; caught below.
-          double share = e.PercentageValue / filter.Count();
+          double share = e.PercentageValue / others.Count();
           int shareInt = (int)share;
           // The remainder after integer shares is spread one point per rule; 10 over 3 gives 3
           // each plus 1.
-          double roundedShareAdd = Math.Round((share - shareInt) * filter.Count(), 1);
+          double roundedShareAdd = Math.Round((share - shareInt) * others.Count(), 1);
           roundedShareAdd = Math.Ceiling(roundedShareAdd);
 
-          for (int i = 0; i < filter.Count(); i++)
+          for (int i = 0; i < others.Count(); i++)
           {
             Dictionary<string, int> dict = new Dictionary<string, int>();
 
-            int currentValue = filter.ElementAt(i).Value.GetFilterParameter("percentage");
+            int currentValue = others.ElementAt(i).Value.GetFilterParameter("percentage");
             int value = currentValue + shareInt;
             if (e.UseFilter)
             {
@@ -340,7 +340,7 @@ namespace BriveVik.GeoCoder.Filter
 
             dict.Add("percentage", value);
 
-            filter.ElementAt(i).Value.SetFilterParameters(dict);
+            others.ElementAt(i).Value.SetFilterParameters(dict);
           }
         }
       }
