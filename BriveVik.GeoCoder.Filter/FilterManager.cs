@@ -286,7 +286,6 @@ namespace BriveVik.GeoCoder.Filter
     // EventHandler
     void Filter_StatusChanged(object sender, FilterStatusChangedEventArgs e)
     {
-      int maxValue = 0;
       try
       {
         if (e.PropertyChanged == "UseFilter")
@@ -335,8 +334,6 @@ namespace BriveVik.GeoCoder.Filter
               value++;
               roundedShareAdd--;
             }
-
-            maxValue += value;
 
             dict.Add("percentage", value);
 
