@@ -176,7 +176,6 @@ namespace BriveVik.GeoCoder.Filter
 
       for (int i = 0; i < parameterElements.Count(); i++)
       {
-        string name = parameterElements.ElementAt(i).Attribute("name").Value;
         if (this.Parameters.ContainsKey(parameterElements.ElementAt(i).Attribute("name").Value))
           this.Parameters[parameterElements.ElementAt(i).Attribute("name").Value] =
                   int.Parse(parameterElements.ElementAt(i).Attribute("value").Value);
