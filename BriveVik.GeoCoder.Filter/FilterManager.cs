@@ -369,11 +369,11 @@ namespace BriveVik.GeoCoder.Filter
 
     private string GetFileExtension(string file)
     {
-      string[] tmp = file.Split('.');
-      if (tmp.Length == 0)
+      string[] parts = file.Split('.');
+      if (parts.Length == 0)
         throw new Exception("No file-extension!");
 
-      return tmp[tmp.Length - 1].ToLower();
+      return parts[parts.Length - 1].ToLower();
     }
 
     #endregion
