@@ -103,8 +103,7 @@ namespace BriveVik.GeoCoder.GeoProvider.Here
                     // The house number is appended only when the original address has one, even on
                     // the modified branch. Example: "Hauptstr " with number " 12" and extension
                     // "a" gives "Hauptstr 12a".
-                    string temp1 = itm.Address.Street.HasHousenumber ? itm.ModifiedAddress.Street.Name.TrimEnd() + " " + itm.ModifiedAddress.Street.Housenumber.TrimStart() + itm.ModifiedAddress.Street.HousenumberExtension : itm.ModifiedAddress.Street.Name;
-                    query += temp1;
+                    query += itm.Address.Street.HasHousenumber ? itm.ModifiedAddress.Street.Name.TrimEnd() + " " + itm.ModifiedAddress.Street.Housenumber.TrimStart() + itm.ModifiedAddress.Street.HousenumberExtension : itm.ModifiedAddress.Street.Name;
                     // These checks cannot fail for ZIP and city after the validation above; only
                     // country and province are truly optional. The parts are joined with single
                     // spaces in the order street, ZIP, city, country, province.
@@ -128,8 +127,7 @@ namespace BriveVik.GeoCoder.GeoProvider.Here
                         throw new Exception($"{itm.Address.Key} => Wert für Stadt nicht angegeben");
                     }
 
-                    string temp1 = itm.Address.Street.HasHousenumber ? itm.Address.Street.Name.TrimEnd() + " " + itm.Address.Street.Housenumber.TrimStart() + itm.Address.Street.HousenumberExtension : itm.Address.Street.Name;
-                    query += temp1;
+                    query += itm.Address.Street.HasHousenumber ? itm.Address.Street.Name.TrimEnd() + " " + itm.Address.Street.Housenumber.TrimStart() + itm.Address.Street.HousenumberExtension : itm.Address.Street.Name;
                     if (!string.IsNullOrEmpty(itm.Address.ZIP)) query += " " + itm.Address.ZIP;
                     if (!string.IsNullOrEmpty(itm.Address.City.Name)) query += " " + itm.Address.City.Name;
                     if (!string.IsNullOrEmpty(itm.Address.CountryName)) query += " " + itm.Address.CountryName;
