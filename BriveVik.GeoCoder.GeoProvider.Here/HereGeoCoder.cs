@@ -308,9 +308,8 @@ namespace BriveVik.GeoCoder.GeoProvider.Here
                 return ResultQuality.Zip;
             }
 
-            // Unknown or null match levels yield -1 cast to ResultQuality, which need not
-            // correspond to a defined member.
-            return (ResultQuality)(-1);
+            // Unknown or null match levels yield ResultQuality.Default.
+            return ResultQuality.Default;
         }
 
         /// <summary>
