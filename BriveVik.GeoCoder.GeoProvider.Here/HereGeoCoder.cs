@@ -169,8 +169,8 @@ namespace BriveVik.GeoCoder.GeoProvider.Here
                                 // Outside a de-DE culture the English name of the country the
                                 // value matches is stored; a value the country list does not know
                                 // is kept as it came.
-                                var ci = GetItem(GetIsoCodeByName(country));
-                                res.Address.CountryName = ci == null ? country : ci.Names["en"];
+                                var isoCountry = GetItem(GetIsoCodeByName(country));
+                                res.Address.CountryName = isoCountry == null ? country : isoCountry.Names["en"];
                             }
                             //Language zuerst
                             int iso = this.GetIsoCodeByName(res.Address.CountryName);
