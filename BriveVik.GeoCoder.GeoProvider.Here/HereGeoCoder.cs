@@ -447,8 +447,7 @@ namespace BriveVik.GeoCoder.GeoProvider.Here
         {
             // The remaining volume is queried for the current CustomerID, which should be set
             // beforehand.
-            int i = await Actions.GetUsableRequestVolume(CustomerID, GeoCoderType.HereOnline);
-            return new GeoCoderTransactionInfo { AvalibleTransactions = i };
+            return new GeoCoderTransactionInfo { AvalibleTransactions = await Actions.GetUsableRequestVolume(CustomerID, GeoCoderType.HereOnline) };
         }
     }
 }
