@@ -329,44 +329,44 @@ namespace BriveVik.GeoCoder.Engine
                             new XAttribute("HasRated", result.HasRated));
 
                         #region input
-                        XElement dtaTableResultT0 = new XElement("ResultAddress");
-                        dtaTableResultT0.Add(new XElement("Key", result.Address.Key));
-                        XElement dtaTableResultT01 = new XElement("Street",
+                        XElement dtaTableResultAddress = new XElement("ResultAddress");
+                        dtaTableResultAddress.Add(new XElement("Key", result.Address.Key));
+                        XElement dtaTableResultStreet = new XElement("Street",
                             new XAttribute("EqualInPercentage", result.Address.Street.EqualInPercentage));
-                        dtaTableResultT01.Add(new XElement("Name", result.Address.Street.Name));
-                        dtaTableResultT01.Add(new XElement("Original", result.Address.Street.Original));
-                        dtaTableResultT01.Add(new XElement("Normalized", result.Address.Street.Normalized));
-                        XElement dtaTableResultT02 = new XElement("Tokens",
+                        dtaTableResultStreet.Add(new XElement("Name", result.Address.Street.Name));
+                        dtaTableResultStreet.Add(new XElement("Original", result.Address.Street.Original));
+                        dtaTableResultStreet.Add(new XElement("Normalized", result.Address.Street.Normalized));
+                        XElement dtaTableResultStreetToken = new XElement("Tokens",
                             new XAttribute("TokenCount", result.Address.Street.TokenCount));
                         foreach (var tok in result.Address.Street.Tokens)
-                            dtaTableResultT02.Add(new XElement("Token", tok));
-                        dtaTableResultT01.Add(dtaTableResultT02);
-                        XElement dtaTableResultT03 = new XElement("Housenumber",
+                            dtaTableResultStreetToken.Add(new XElement("Token", tok));
+                        dtaTableResultStreet.Add(dtaTableResultStreetToken);
+                        XElement dtaTableResultStreetHousenumber = new XElement("Housenumber",
                             new XAttribute("HasHousenumber", result.Address.Street.HasHousenumber),
                             new XAttribute("HasExtension", result.Address.Street.HasExtension));
-                        dtaTableResultT03.Add(new XElement("Housenumber", result.Address.Street.Housenumber));
-                        dtaTableResultT03.Add(new XElement("Extension", result.Address.Street.HousenumberExtension));
-                        dtaTableResultT01.Add(dtaTableResultT03);
+                        dtaTableResultStreetHousenumber.Add(new XElement("Housenumber", result.Address.Street.Housenumber));
+                        dtaTableResultStreetHousenumber.Add(new XElement("Extension", result.Address.Street.HousenumberExtension));
+                        dtaTableResultStreet.Add(dtaTableResultStreetHousenumber);
 
-                        dtaTableResultT0.Add(dtaTableResultT01);
-                        dtaTableResultT0.Add(new XElement("ZIP", result.Address.ZIP));
+                        dtaTableResultAddress.Add(dtaTableResultStreet);
+                        dtaTableResultAddress.Add(new XElement("ZIP", result.Address.ZIP));
 
-                        XElement dtaTableResultT04 = new XElement("City",
+                        XElement dtaTableResultCity = new XElement("City",
                             new XAttribute("EqualInPercentage", result.Address.City.EqualInPercentage));
-                        dtaTableResultT04.Add(new XElement("Name", result.Address.City.Name));
-                        dtaTableResultT04.Add(new XElement("Normalized", result.Address.City.Normalized));
-                        XElement dtaTableResultT05 = new XElement("Tokens",
+                        dtaTableResultCity.Add(new XElement("Name", result.Address.City.Name));
+                        dtaTableResultCity.Add(new XElement("Normalized", result.Address.City.Normalized));
+                        XElement dtaTableResultCityToken = new XElement("Tokens",
                             new XAttribute("TokenCount", result.Address.City.TokenCount));
                         foreach (var tok in result.Address.City.Tokens)
-                            dtaTableResultT05.Add(new XElement("Token", tok));
-                        dtaTableResultT04.Add(dtaTableResultT05);
+                            dtaTableResultCityToken.Add(new XElement("Token", tok));
+                        dtaTableResultCity.Add(dtaTableResultCityToken);
 
-                        dtaTableResultT0.Add(dtaTableResultT04);
+                        dtaTableResultAddress.Add(dtaTableResultCity);
 
-                        dtaTableResultT0.Add(new XElement("Province", result.Address.Province));
-                        dtaTableResultT0.Add(new XElement("Country", new XAttribute("Name", result.Address.CountryName), new XAttribute("ISO", result.Address.CountryISO)));
+                        dtaTableResultAddress.Add(new XElement("Province", result.Address.Province));
+                        dtaTableResultAddress.Add(new XElement("Country", new XAttribute("Name", result.Address.CountryName), new XAttribute("ISO", result.Address.CountryISO)));
 
-                        dtaTableResult.Add(dtaTableResultT0);
+                        dtaTableResult.Add(dtaTableResultAddress);
                         #endregion
 
                         #region result
@@ -428,24 +428,24 @@ namespace BriveVik.GeoCoder.Engine
                         #region rating & additional
                         // FullRating is written as an attribute using the default string form of
                         // FullRatingPercent.
-                        XElement dtaTableResultT1 = new XElement("Ratings",
+                        XElement dtaTableResultRatings = new XElement("Ratings",
                             new XAttribute("FullRating", result.FullRatingPercent));
                         foreach (var rat in result.Ratings)
                         {
-                            dtaTableResultT1.Add(new XElement("Rating",
+                            dtaTableResultRatings.Add(new XElement("Rating",
                                 new XAttribute("Name", rat.Key), new XAttribute("Value", rat.Value)));
                         }
-                        dtaTableResult.Add(dtaTableResultT1);
+                        dtaTableResult.Add(dtaTableResultRatings);
 
                         // Enrichments are filled from the same Ratings collection as the element
                         // above, so both lists carry identical name and value pairs.
-                        XElement dtaTableResultT2 = new XElement("Enrichments");
+                        XElement dtaTableResultEnrichments = new XElement("Enrichments");
                         foreach (var rat in result.Ratings)
                         {
-                            dtaTableResultT2.Add(new XElement("Enrichment",
+                            dtaTableResultEnrichments.Add(new XElement("Enrichment",
                                 new XAttribute("Name", rat.Key), new XAttribute("Value", rat.Value)));
                         }
-                        dtaTableResult.Add(dtaTableResultT2);
+                        dtaTableResult.Add(dtaTableResultEnrichments);
 
                         // These values use their default string conversion, so number and date
                         // formats follow the current culture where the type's ToString does.
