@@ -473,8 +473,8 @@ namespace BriveVik.GeoCoder.Engine
             }
             else
             {
-                XElement dtaTableResultD = new XElement("data", new XAttribute("value", "no data available"));
-                dtaData.Add(dtaTableResultD);
+                XElement dtaTableData = new XElement("data", new XAttribute("value", "no data available"));
+                dtaData.Add(dtaTableData);
             }
 
             // The root is added only after all sections are built, so the document order is
