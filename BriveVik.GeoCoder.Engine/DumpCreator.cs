@@ -150,12 +150,12 @@ namespace BriveVik.GeoCoder.Engine
             // 3. Export
             if (geoCoderApp.ExportDataProvider != null)
             {
-                XElement dtaConfigImport = new XElement("export");
-                dtaConfigImport.Add(new XElement("provider", geoCoderApp.ExportDataProvider.Title));
-                dtaConfigImport.Add(new XElement("table", geoCoderApp.ExportDataProvider.TableName));
+                XElement dtaConfigExport = new XElement("export");
+                dtaConfigExport.Add(new XElement("provider", geoCoderApp.ExportDataProvider.Title));
+                dtaConfigExport.Add(new XElement("table", geoCoderApp.ExportDataProvider.TableName));
                 // As with import, the file element appears only for file-based writers.
                 if (geoCoderApp.ExportDataProvider is IFileBasedDataWriter)
-                    dtaConfigImport.Add(new XElement("file", (geoCoderApp.ExportDataProvider as IFileBasedDataWriter).Filename));
+                    dtaConfigExport.Add(new XElement("file", (geoCoderApp.ExportDataProvider as IFileBasedDataWriter).Filename));
 
 
                 XElement exportOptions = new XElement("options");
@@ -185,13 +185,13 @@ namespace BriveVik.GeoCoder.Engine
                 exportOptions.Add(new XElement("append_date", geoCoderApp.Export.WriterOptions.ColumnGeoDate));
                 exportOptions.Add(new XElement("append_table", geoCoderApp.Export.WriterOptions.TableName));
 
-                dtaConfigImport.Add(exportOptions);
-                dtaConfigurationData.Add(dtaConfigImport);
+                dtaConfigExport.Add(exportOptions);
+                dtaConfigurationData.Add(dtaConfigExport);
             }
             else
             {
-                XElement dtaConfigImport = new XElement("export", new XAttribute("value", "no data available"));
-                dtaConfigurationData.Add(dtaConfigImport);
+                XElement dtaConfigExport = new XElement("export", new XAttribute("value", "no data available"));
+                dtaConfigurationData.Add(dtaConfigExport);
             }
 
             dtaData.Add(dtaConfigurationData);
