@@ -111,40 +111,40 @@ namespace BriveVik.GeoCoder.Engine
             // 2. GeoCoder
             if (geoCoderApp.GeoCoderManager.GeoProviders.Count > 0)
             {
-                XElement dtaConfigImport = new XElement("geoprovider");
+                XElement dtaConfigGeoProvider = new XElement("geoprovider");
                 foreach (KeyValuePair<string, BriveVik.GeoCoder.Common.IGeoCoder> geo in geoCoderApp.GeoCoderManager.GeoProviders)
                 {
                     XElement geoCoder = new XElement("geocoder", new XAttribute("isGeocoder", geo.Value.IsGeoCoder));
                     geoCoder.Add(new XElement("name", geo.Value.UniqueName));
                     geoCoder.Add(new XElement("caption", geo.Value.Name));
                     geoCoder.Add(new XElement("desc", geo.Value.Description));
-                    dtaConfigImport.Add(geoCoder);
+                    dtaConfigGeoProvider.Add(geoCoder);
                 }
-                dtaConfigurationData.Add(dtaConfigImport);
+                dtaConfigurationData.Add(dtaConfigGeoProvider);
             }
             else
             {
-                XElement dtaConfigImport = new XElement("geoprovider", new XAttribute("value", "no geocoder available"));
-                dtaConfigurationData.Add(dtaConfigImport);
+                XElement dtaConfigGeoProvider = new XElement("geoprovider", new XAttribute("value", "no geocoder available"));
+                dtaConfigurationData.Add(dtaConfigGeoProvider);
             }
 
             // 2.1 filter provider
             if (geoCoderApp.FileLoader.Filter.Count() > 0)
             {
-                XElement dtaConfigImport = new XElement("filterprovider");
+                XElement dtaConfigFilterProvider = new XElement("filterprovider");
                 for (int count = 0; count < geoCoderApp.FileLoader.Filter.Count(); count++)
                 {
                     var filter = geoCoderApp.FileLoader.Filter.ElementAt(count);
                     // GetConfiguration's return value becomes the settings element's content, so
                     // whatever that method returns is embedded as is.
-                    dtaConfigImport.Add(new XElement("settings", filter.GetConfiguration()));
+                    dtaConfigFilterProvider.Add(new XElement("settings", filter.GetConfiguration()));
                 }
-                dtaConfigurationData.Add(dtaConfigImport);
+                dtaConfigurationData.Add(dtaConfigFilterProvider);
             }
             else
             {
-                XElement dtaConfigImport = new XElement("filterprovider", new XAttribute("value", "no filter available"));
-                dtaConfigurationData.Add(dtaConfigImport);
+                XElement dtaConfigFilterProvider = new XElement("filterprovider", new XAttribute("value", "no filter available"));
+                dtaConfigurationData.Add(dtaConfigFilterProvider);
             }
 
             // 3. Export
