@@ -26,11 +26,11 @@ namespace BriveVik.GeoCoder.Engine
                     this.GeoCoderDefinition.GeoCoders.Add(index, geocoder);
                 }
             }
-            bool geoCoded;
-            // Switches to the first usable provider; if none was found, geoCoded comes back false
+            bool isGeoCoder;
+            // Switches to the first usable provider; if none was found, isGeoCoder comes back false
             // and IsGeoCoder blocks the run.
-            this.GeoCoderDefinition.NextGeoCoder(true,out geoCoded);
-            this.IsGeoCoder = geoCoded;
+            this.GeoCoderDefinition.NextGeoCoder(true,out isGeoCoder);
+            this.IsGeoCoder = isGeoCoder;
         }
     }
 }
