@@ -303,9 +303,9 @@ namespace BriveVik.GeoCoder.GeoCoderProcess
                         break;
                     }
 
-                    for (int cntgc = 0; cntgc < info.MaxGeoCoder; cntgc++)
+                    for (int geoCoderIndex = 0; geoCoderIndex < info.MaxGeoCoder; geoCoderIndex++)
                     {
-                        if (cntgc == 0)
+                        if (geoCoderIndex == 0)
                         {
                             bool isGeoCoder;
                             // The first service of each run is selected explicitly; later ones
@@ -328,7 +328,7 @@ namespace BriveVik.GeoCoder.GeoCoderProcess
                         // Only the very first pass takes unfinished items; later passes take
                         // either the successful items (non-geocoder step) or the unsuccessful
                         // ones, re-prepared.
-                        if (FirstRun && cntgc == 0)
+                        if (FirstRun && geoCoderIndex == 0)
                         {
                             processItems = ProcessList.GetUnfinishedItems();
                         }
