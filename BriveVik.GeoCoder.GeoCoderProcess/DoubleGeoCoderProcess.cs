@@ -27,17 +27,15 @@ namespace BriveVik.GeoCoder.GeoCoderProcess
 
         protected override Task GeocodeAddress(GeoCoderItem item, bool useModifiedAddress)
         {
-            // bingItem is the same reference as item, so the second service writes into the object
-            // the first one just filled and sees its results.
-            GeoCoderItem bingItem = item;
-
+            // The second service writes into the same item the first one just filled and sees its
+            // results.
             MapPointGeoCoder.CurrentGeoCoder.Process(item, useModifiedAddress);
 
             // The second service runs only when the first returns more than one result; zero or
             // one result leaves the item as is.
             if (item.Results.Count > 1)
             {
-                BingGeoCoder.CurrentGeoCoder.Process(bingItem, useModifiedAddress);
+                BingGeoCoder.CurrentGeoCoder.Process(item, useModifiedAddress);
             }
           
             return Task.FromResult(0);
