@@ -30,7 +30,7 @@ namespace ZenleVex.Pages
         /// </summary>
         private void Page01_DataImport_Resize(object sender, EventArgs e)
         {
-            if (ParentWizard != null && ((Form)ParentWizard).WindowState != FormWindowState.Minimized)
+            if (ParentWizard != null && ParentWizard.WindowState != FormWindowState.Minimized)
                 lstProviders.TileSize = new System.Drawing.Size(lstProviders.ClientSize.Width, lstProviders.TileSize.Height);
         }
 

@@ -39,7 +39,7 @@ namespace ZenleVex.Pages
             // The right margin keeps the button at a fixed offset from the form's right edge. For
             // example, a 700 px wide form and a 100 px button give 700-160-35-50-100 = 355. The
             // margin is recomputed on Resize.
-            ParentWizard.PanelBottom.Controls["btnNewGeoCoding"].Margin = new Padding(0, 0, ((Form) ParentWizard).Size.Width - 160 - 35 - 50 - ParentWizard.PanelBottom.Controls["btnNewGeoCoding"].Size.Width, 0);
+            ParentWizard.PanelBottom.Controls["btnNewGeoCoding"].Margin = new Padding(0, 0, ParentWizard.Size.Width - 160 - 35 - 50 - ParentWizard.PanelBottom.Controls["btnNewGeoCoding"].Size.Width, 0);
             ParentWizard.PanelBottom.Controls["btnNewGeoCoding"].Enabled = false;
             ParentWizard.PanelBottom.Controls["btnNewGeoCoding"].Visible = true;
 
@@ -548,7 +548,7 @@ namespace ZenleVex.Pages
         private void Page10_ExportingData_Resize(object sender, EventArgs e)
         {
             if (ParentWizard != null)
-                ParentWizard.PanelBottom.Controls["btnNewGeoCoding"].Margin = new Padding(0, 0, ((Form) ParentWizard).Size.Width - 160 - 35 - 50 - ParentWizard.PanelBottom.Controls["btnNewGeoCoding"].Size.Width, 0);
+                ParentWizard.PanelBottom.Controls["btnNewGeoCoding"].Margin = new Padding(0, 0, ParentWizard.Size.Width - 160 - 35 - 50 - ParentWizard.PanelBottom.Controls["btnNewGeoCoding"].Size.Width, 0);
         }
     }
 }
