@@ -80,7 +80,7 @@ namespace ZenleVex.Pages
             // Without the removal, one save click would run the save flow once for each earlier
             // visit. The removal works because delegates for the same target and method compare
             // equal.
-            ParentWizard.PanelBottom.Controls["btnSaveConflictFile"].Click += new EventHandler(Page07_ConflictResolution_Click);
+            ParentWizard.PanelBottom.Controls["btnSaveConflictFile"].Click += new EventHandler(btnSaveConflictFile_Click);
 
             string geoProvider = GeoCoderApplication.Current.GeoCoderManager.GetCurrentGeoCoder(false);
             // With no usable geocoder, the page is disabled and every display is reset to zero or
@@ -260,7 +260,7 @@ namespace ZenleVex.Pages
         {
         }
 
-        private void Page07_ConflictResolution_Click(object sender, EventArgs e)
+        private void btnSaveConflictFile_Click(object sender, EventArgs e)
         {
             // Same count as in NextPressed; it decides whether to confirm and whether to resolve
             // before writing the file.
@@ -437,7 +437,7 @@ namespace ZenleVex.Pages
         {
             // Hides and unhooks the shared save button so other pages do not run this page's save
             // flow.
-            ParentWizard.PanelBottom.Controls["btnSaveConflictFile"].Click -= new EventHandler(Page07_ConflictResolution_Click);
+            ParentWizard.PanelBottom.Controls["btnSaveConflictFile"].Click -= new EventHandler(btnSaveConflictFile_Click);
             ParentWizard.PanelBottom.Controls["btnSaveConflictFile"].Visible = false;
         }
 
