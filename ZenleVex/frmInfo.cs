@@ -119,10 +119,10 @@ namespace ZenleVex
 
         private void button1_Click(object sender, EventArgs e)
         {
-            using (frmProxyCredentials wizard = new frmProxyCredentials())
+            using (frmProxyCredentials proxyDialog = new frmProxyCredentials())
             {
                 // The owner is whatever form is active at this moment, not necessarily this dialog.
-                wizard.ShowDialog(Form.ActiveForm);
+                proxyDialog.ShowDialog(Form.ActiveForm);
             }
         }
 
