@@ -278,19 +278,19 @@ namespace BriveVik.DataWriter
                     int suffix = 1;
                     while (!ready)
                     {
-                        bool unique = false;
-                        foreach (var col in tbl.Rows)
+                        bool taken = false;
+                        foreach (DataRow schemaRow in tbl.Rows)
                         {
-                            var tabNameStr = (((DataRow)col)["TABLE_NAME"]).ToString().ToLowerInvariant();
+                            var tabNameStr = schemaRow["TABLE_NAME"].ToString().ToLowerInvariant();
                             tabNameStr = this.EscapeCaption(tabNameStr, true);
                             if (tabNameStr == tableName.ToLowerInvariant())
                             {
                                 tableName = this.EscapeCaption(oldTableName + " " + suffix, true);
-                                unique = true;
+                                taken = true;
                                 suffix++;
                             }
                         }
-                        ready = !unique;
+                        ready = !taken;
                     }
 
                     var command = new OleDbCommand("CREATE TABLE [" + tableName + "] (" + sbColumnNames.ToString() + ")", dbcon);

@@ -370,13 +370,13 @@ namespace BriveVik.DataWriter
                 while (!exitLoop)
                 {
                     var itemExists = false;
-                    foreach (var item in t.Rows)
+                    foreach (DataRow item in t.Rows)
                     {
                         // Schema names are lowercased and escaped so the comparison ignores case
                         // and ignores the difference between spaces and underscores.
-                        var item_cav = ((DataRow)item)["TABLE_NAME"].ToString().ToLowerInvariant();
-                        item_cav = this.EscapeCaption(item_cav, true);
-                        if (item_cav == tableName.ToLowerInvariant())
+                        var existingName = item["TABLE_NAME"].ToString().ToLowerInvariant();
+                        existingName = this.EscapeCaption(existingName, true);
+                        if (existingName == tableName.ToLowerInvariant())
                         {
                             // The suffix keeps growing until a whole pass finds no match. For
                             // example, if "Daten" and "Daten_1" both exist, the result is
