@@ -84,7 +84,6 @@ namespace BriveVik.DataWriter
             // Finish is cancelled whenever Next would not be allowed, so both share the rule in
             // txtFilename_TextChanged; otherwise it stores file and table as Next does.
             e.Cancel = !this.CanNext;
-            _ = e.Cancel;
             if (!e.Cancel)
             {
                 this.AccessDataProviderExportPage1_NextPressed(sender, e);

@@ -138,7 +138,7 @@ namespace BriveVik.DataWriter
             // registration fails here.
             if (objCatalogType == null)
             {
-                throw new Exception("Failed to get type ADOX.Catalog"); ;
+                throw new Exception("Failed to get type ADOX.Catalog");
             }
             // Instanz erstellen
             object objCatalog = Activator.CreateInstance(objCatalogType);

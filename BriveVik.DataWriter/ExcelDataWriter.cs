@@ -169,7 +169,6 @@ namespace BriveVik.DataWriter
             OleDbConnection conn = null;            
 
             //Connection ...
-            var fileExists = File.Exists(this.Filename);
 
             // Throws if Filename is null. Any extension other than xlsx, xlsb or xlsm, including
             // none, falls through to the Jet 4.0 string for xls.
@@ -327,8 +326,7 @@ namespace BriveVik.DataWriter
             }
 
             // The connection is returned unopened, and the caller owns it and must dispose it.
-            var conn = new OleDbConnection(conStr);
-            return conn;
+            return new OleDbConnection(conStr);
         }
 
         /// <summary>
@@ -337,7 +335,6 @@ namespace BriveVik.DataWriter
         /// <returns></returns>
         public bool Write(DataTable table, string tableName, System.Data.OleDb.OleDbConnection conn)
         {
-            var fileExists = File.Exists(this.Filename);
             try
             {
                 var sortableColTable = new Dictionary<int, string>();
