@@ -504,19 +504,19 @@ namespace BriveVik.GeoCoder.Common.Export
                         //fill dataEnrichments
                         if (result.DataEnrichment.Count > 0)
                         {
-                            foreach (KeyValuePair<string, string> item1 in result.DataEnrichment)
+                            foreach (KeyValuePair<string, string> enrichment in result.DataEnrichment)
                             {
                                 // Enrichment keys become columns on first sight. Later items with
                                 // other keys widen the table, and earlier rows hold null in those
                                 // columns.
-                                if (dataTable.Columns.Contains(item1.Key))
+                                if (dataTable.Columns.Contains(enrichment.Key))
                                 {
-                                    newDataRow[item1.Key] = item1.Value;
+                                    newDataRow[enrichment.Key] = enrichment.Value;
                                 }
                                 else
                                 {
-                                    dataTable.Columns.Add(new DataColumn(item1.Key));
-                                    newDataRow[item1.Key] = item1.Value;
+                                    dataTable.Columns.Add(new DataColumn(enrichment.Key));
+                                    newDataRow[enrichment.Key] = enrichment.Value;
                                 }
                             }
                         }
@@ -559,74 +559,74 @@ namespace BriveVik.GeoCoder.Common.Export
 
                             // Each known rating key maps to one rating column. Keys not listed
                             // here are ignored and leave no trace in the table.
-                            foreach (KeyValuePair<string, int> item1 in result.Ratings)
+                            foreach (KeyValuePair<string, int> rating in result.Ratings)
                             {
-                                if (item1.Key == "f7c5522b-4f7b-450c-beec-f931fdcd0bb7")
+                                if (rating.Key == "f7c5522b-4f7b-450c-beec-f931fdcd0bb7")
                                 {
                                     if (dataTable.Columns.Contains("Rating_" + (StreetColumn != null ? StreetColumn.ColumnName : "Straße")))
                                     {
-                                        newDataRow["Rating_" + (StreetColumn != null ? StreetColumn.ColumnName : "Straße")] = item1.Value;
+                                        newDataRow["Rating_" + (StreetColumn != null ? StreetColumn.ColumnName : "Straße")] = rating.Value;
                                     }
                                     else
                                     {
                                         DataColumn col = new DataColumn("Rating_" + (StreetColumn != null ? StreetColumn.ColumnName : "Straße"), typeof(int));
                                         col.Caption = "Rating_" + (StreetColumn != null ? StreetColumn.Caption : "Straße");
                                         dataTable.Columns.Add();
-                                        newDataRow["Rating_" + (StreetColumn != null ? StreetColumn.ColumnName : "Straße")] = item1.Value;
+                                        newDataRow["Rating_" + (StreetColumn != null ? StreetColumn.ColumnName : "Straße")] = rating.Value;
                                     }
                                 }
-                                else if (item1.Key == "1af7bf8f-bae3-4463-b6aa-80f1b0794d10")
+                                else if (rating.Key == "1af7bf8f-bae3-4463-b6aa-80f1b0794d10")
                                 {
                                     if (dataTable.Columns.Contains("Rating_" + (HousenumberColumn != null ? HousenumberColumn.ColumnName : "Hausnr")))
                                     {
-                                        newDataRow["Rating_" + (HousenumberColumn != null ? HousenumberColumn.ColumnName : "Hausnr")] = item1.Value;
+                                        newDataRow["Rating_" + (HousenumberColumn != null ? HousenumberColumn.ColumnName : "Hausnr")] = rating.Value;
                                     }
                                     else
                                     {
                                         DataColumn col = new DataColumn("Rating_" + (HousenumberColumn != null ? HousenumberColumn.ColumnName : "Hausnr"), typeof(int));
                                         col.Caption = "Rating_" + (HousenumberColumn != null ? HousenumberColumn.Caption : "Hausnr");
                                         dataTable.Columns.Add();
-                                        newDataRow["Rating_" + (HousenumberColumn != null ? HousenumberColumn.ColumnName : "Hausnr")] = item1.Value;
+                                        newDataRow["Rating_" + (HousenumberColumn != null ? HousenumberColumn.ColumnName : "Hausnr")] = rating.Value;
                                     }
                                 }
-                                else if (item1.Key == "10ccc88b-2d0b-45f8-be75-52c6a3f04dda")
+                                else if (rating.Key == "10ccc88b-2d0b-45f8-be75-52c6a3f04dda")
                                 {
                                     if (dataTable.Columns.Contains("Rating_" + (PLZColumn != null ? PLZColumn.ColumnName : "Plz")))
                                     {
-                                        newDataRow["Rating_" + (PLZColumn != null ? PLZColumn.ColumnName : "Plz")] = item1.Value;
+                                        newDataRow["Rating_" + (PLZColumn != null ? PLZColumn.ColumnName : "Plz")] = rating.Value;
                                     }
                                     else
                                     {
                                         DataColumn col = new DataColumn("Rating_" + (PLZColumn != null ? PLZColumn.ColumnName : "Plz"), typeof(int));
                                         col.Caption = "Rating_" + (PLZColumn != null ? PLZColumn.Caption : "Plz");
                                         dataTable.Columns.Add();
-                                        newDataRow["Rating_" + (PLZColumn != null ? PLZColumn.ColumnName : "Plz")] = item1.Value;
+                                        newDataRow["Rating_" + (PLZColumn != null ? PLZColumn.ColumnName : "Plz")] = rating.Value;
                                     }
                                 }
-                                else if (item1.Key == "3636ce5a-146a-4d66-834a-4bbaeede3643")
+                                else if (rating.Key == "3636ce5a-146a-4d66-834a-4bbaeede3643")
                                 {
                                     if (dataTable.Columns.Contains("Rating_" + (CityColumn != null ? CityColumn.ColumnName : "Ort")))
                                     {
-                                        newDataRow["Rating_" + (CityColumn != null ? CityColumn.ColumnName : "Ort")] = item1.Value;
+                                        newDataRow["Rating_" + (CityColumn != null ? CityColumn.ColumnName : "Ort")] = rating.Value;
                                     }
                                     else
                                     {
                                         DataColumn col = new DataColumn("Rating_" + (CityColumn != null ? CityColumn.ColumnName : "Ort"), typeof(int));
                                         col.Caption = "Rating_" + (CityColumn != null ? CityColumn.Caption : "Ort");
                                         dataTable.Columns.Add();
-                                        newDataRow["Rating_" + (CityColumn != null ? CityColumn.ColumnName : "Ort")] = item1.Value;
+                                        newDataRow["Rating_" + (CityColumn != null ? CityColumn.ColumnName : "Ort")] = rating.Value;
                                     }
                                 }
-                                else if (item1.Key == "145478e8-8a57-4228-8bd4-f15533b02b2a")
+                                else if (rating.Key == "145478e8-8a57-4228-8bd4-f15533b02b2a")
                                 {
                                     if (dataTable.Columns.Contains("Rating_" + (!string.IsNullOrEmpty(CountryColumnName) ? CountryColumnName : "Land")))
                                     {
-                                        newDataRow["Rating_" + (!string.IsNullOrEmpty(CountryColumnName) ? CountryColumnName : "Land")] = item1.Value;
+                                        newDataRow["Rating_" + (!string.IsNullOrEmpty(CountryColumnName) ? CountryColumnName : "Land")] = rating.Value;
                                     }
                                     else
                                     {
                                         dataTable.Columns.Add(new DataColumn("Rating_" + (!string.IsNullOrEmpty(CountryColumnName) ? CountryColumnName : "Land"), typeof(int)));
-                                        newDataRow["Rating_" + (!string.IsNullOrEmpty(CountryColumnName) ? CountryColumnName : "Land")] = item1.Value;
+                                        newDataRow["Rating_" + (!string.IsNullOrEmpty(CountryColumnName) ? CountryColumnName : "Land")] = rating.Value;
                                     }
                                 }
                             }
@@ -1252,11 +1252,11 @@ namespace BriveVik.GeoCoder.Common.Export
             dt.Clear();
             foreach (DataRow dr in rows)
             {
-                DataRow dr1 = dt.NewRow();
+                DataRow newRow = dt.NewRow();
                 // ItemArray copies values only, so the re-added rows lose their row state. Every
                 // row re-enters as newly added, whatever its state was before.
-                dr1.ItemArray = dr.ItemArray;
-                dt.Rows.Add(dr1);
+                newRow.ItemArray = dr.ItemArray;
+                dt.Rows.Add(newRow);
             }
             return dt;
         }
