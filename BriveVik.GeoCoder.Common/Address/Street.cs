@@ -14,7 +14,7 @@ namespace BriveVik.GeoCoder.Common.Address
         // Members
         private string m_Original = "";
         private string m_OriginalHousenumber = "";
-        private float m_EqualInPercentage = (float)-1.0;
+        private float m_EqualInPercentage = -1;
         private string[] m_Tokens = null;
         private string[] m_HousenumberTokens = null;
 
