@@ -21,7 +21,7 @@ namespace BriveVik.GeoCoder.Common.Address
         private string m_Housenumber = "";
         private string m_HousenumberExtension = "";
         private string m_Name = "";
-        private string m_CityNormalized = "";
+        private string m_Normalized = "";
 
         /// <summary>
         /// Initializes an instance of the Street object
@@ -187,17 +187,17 @@ namespace BriveVik.GeoCoder.Common.Address
         }
 
         /// <summary>
-        /// Gets or sets the member CityNormalized
+        /// Gets or sets the member Normalized
         /// </summary>
         public string Normalized
         {
             get
             {
-                return m_CityNormalized;
+                return m_Normalized;
             }
             set
             {
-                m_CityNormalized = value;
+                m_Normalized = value;
             }
         }
 
@@ -381,13 +381,13 @@ namespace BriveVik.GeoCoder.Common.Address
             // skipped, and the first non-digit after a digit ends the scan. Example: "a 12b-14"
             // becomes "12".
             StringBuilder sbNeHouseNumber = new StringBuilder();
-            bool bHasWhiteSpace = false;
+            bool bHasDigit = false;
 
             foreach (char c in Housenumber)
             {
                 if (char.IsSeparator(c) == true)
                 {
-                    if (bHasWhiteSpace == false)
+                    if (bHasDigit == false)
                     {
                         continue;
                     }
@@ -399,7 +399,7 @@ namespace BriveVik.GeoCoder.Common.Address
 
                 if (char.IsPunctuation(c))
                 {
-                    if (bHasWhiteSpace == false)
+                    if (bHasDigit == false)
                     {
                         continue;
                     }
@@ -411,7 +411,7 @@ namespace BriveVik.GeoCoder.Common.Address
 
                 if (char.IsLetter(c))
                 {
-                    if (bHasWhiteSpace == false)
+                    if (bHasDigit == false)
                     {
                         continue;
                     }
@@ -426,7 +426,7 @@ namespace BriveVik.GeoCoder.Common.Address
                 if (Char.IsNumber(c))
                 {
                     sbNeHouseNumber.Append(c);
-                    bHasWhiteSpace = true;
+                    bHasDigit = true;
                 }
             }
 
