@@ -508,15 +508,15 @@ namespace BriveVik.GeoCoder.Common.Country
             {
                 // Throws as soon as one country lacks a name in the current UI culture, which
                 // switches the whole list to English names.
-                var test = (from country in m_Countries.OrderBy(country => country.Names[CultureInfo.CurrentUICulture.Parent.Name]) select country.Names[CultureInfo.CurrentUICulture.Parent.Name]);
+                var localNames = (from country in m_Countries.OrderBy(country => country.Names[CultureInfo.CurrentUICulture.Parent.Name]) select country.Names[CultureInfo.CurrentUICulture.Parent.Name]);
 
-                if (test.Count() == 0)
+                if (localNames.Count() == 0)
                 {
                     useDefault = true;
                 }
                 else
                 {
-                    list = test.ToList();
+                    list = localNames.ToList();
                 }
             }
             catch
@@ -555,11 +555,11 @@ namespace BriveVik.GeoCoder.Common.Country
 
             if (erg.Count() == 0)
             {
-                string[] tmp = CultureInfo.CurrentCulture.Name.Split('-');
-                if (tmp.Length == 2)
+                string[] cultureNameParts = CultureInfo.CurrentCulture.Name.Split('-');
+                if (cultureNameParts.Length == 2)
                 {
                     erg = from country in m_Countries
-                          where country.TwoDigitShortcut.ToLowerInvariant() == tmp[1].ToLowerInvariant()
+                          where country.TwoDigitShortcut.ToLowerInvariant() == cultureNameParts[1].ToLowerInvariant()
                           select country;
                 }
             }
@@ -644,8 +644,8 @@ namespace BriveVik.GeoCoder.Common.Country
 
                 foreach (DataRow item in source.Rows)
                 {
-                    DataRow tmp = dtResult.NewRow();
-                    tmp.ItemArray = item.ItemArray;
+                    DataRow newRow = dtResult.NewRow();
+                    newRow.ItemArray = item.ItemArray;
 
                     if (!string.IsNullOrEmpty(item[ZipColumn].ToString()) && item[ZipColumn].ToString().Length > 0)
                     {
@@ -653,11 +653,11 @@ namespace BriveVik.GeoCoder.Common.Country
                         // missing; with a zip length of 5, "123" becomes "0123", not "00123".
                         if (item[ZipColumn].ToString().Length < zipLength)
                         {
-                            tmp[ZipColumn] = "0" + item[ZipColumn].ToString();
+                            newRow[ZipColumn] = "0" + item[ZipColumn].ToString();
                         }
                     }
 
-                    dtResult.Rows.Add(tmp);
+                    dtResult.Rows.Add(newRow);
                 }
 
                 return dtResult;
