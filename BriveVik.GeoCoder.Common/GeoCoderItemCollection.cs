@@ -356,9 +356,9 @@ namespace BriveVik.GeoCoder.Common
                     // The list variable is reused for the city tokens; a new list is needed so the
                     // street array built above is not changed.
                     newStreetTokenList = new System.Collections.Generic.List<string>();
-                    foreach (System.Xml.Linq.XElement cityName in addressEntry.ElementAt(0).Element("City").Descendants("Token"))
+                    foreach (System.Xml.Linq.XElement newCityToken in addressEntry.ElementAt(0).Element("City").Descendants("Token"))
                     {
-                        newStreetTokenList.Add(cityName.Value);
+                        newStreetTokenList.Add(newCityToken.Value);
                     }
                     newAddress.City.Tokens = newStreetTokenList.ToArray();
                     geoCoderItem.Address = newAddress;
@@ -397,9 +397,9 @@ namespace BriveVik.GeoCoder.Common
                         result.Address.Street.Housenumber = resultElement.Element("ResultAddress").Element("Street").Element("Housenumber").Element("Housenumber").Value;
                         result.Address.Street.HousenumberExtension = resultElement.Element("ResultAddress").Element("Street").Element("Housenumber").Element("Extension").Value;
                         System.Collections.Generic.List<string> streetTokenList = new System.Collections.Generic.List<string>();
-                        foreach (System.Xml.Linq.XElement streetName in resultElement.Element("ResultAddress").Element("Street").Descendants("Token"))
+                        foreach (System.Xml.Linq.XElement streetToken in resultElement.Element("ResultAddress").Element("Street").Descendants("Token"))
                         {
-                            streetTokenList.Add(streetName.Value);
+                            streetTokenList.Add(streetToken.Value);
                         }
                         result.Address.Street.Tokens = streetTokenList.ToArray();
 
@@ -407,30 +407,30 @@ namespace BriveVik.GeoCoder.Common
                         result.Address.City.Normalized = resultElement.Element("ResultAddress").Element("City").Element("Normalized").Value;
                         result.Address.City.Name = resultElement.Element("ResultAddress").Element("City").Element("Name").Value;
                         streetTokenList = new System.Collections.Generic.List<string>();
-                        foreach (System.Xml.Linq.XElement cityName in resultElement.Element("ResultAddress").Element("City").Descendants("Token"))
+                        foreach (System.Xml.Linq.XElement cityToken in resultElement.Element("ResultAddress").Element("City").Descendants("Token"))
                         {
-                            streetTokenList.Add(cityName.Value);
+                            streetTokenList.Add(cityToken.Value);
                         }
                         result.Address.City.Tokens = streetTokenList.ToArray();
 
-                        System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> enrichmentsNames =
+                        System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> enrichmentsElements =
                           from r in resultElement.Descendants("Enrichments")
                           select r;
                         // DataEnrichment.Add, like Ratings.Add below, is assumed to be
                         // dictionary-like; a duplicated Name would then throw.
-                        if (enrichmentsNames.Count() > 0)
+                        if (enrichmentsElements.Count() > 0)
                         {
-                            foreach (System.Xml.Linq.XElement enrichmentValue in enrichmentsNames.Descendants("Enrichment"))
+                            foreach (System.Xml.Linq.XElement enrichmentValue in enrichmentsElements.Descendants("Enrichment"))
                             {
                                 result.DataEnrichment.Add(enrichmentValue.Attribute("Name").Value, enrichmentValue.Attribute("Value").Value);
                             }
                         }
-                        System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> ratingNames =
+                        System.Collections.Generic.IEnumerable<System.Xml.Linq.XElement> ratingsElements =
                         from r in resultElement.Descendants("Ratings")
                         select r;
-                        if (ratingNames.Count() > 0)
+                        if (ratingsElements.Count() > 0)
                         {
-                            foreach (System.Xml.Linq.XElement ratingValue in ratingNames.Descendants("Rating"))
+                            foreach (System.Xml.Linq.XElement ratingValue in ratingsElements.Descendants("Rating"))
                             {
                                 // Rating values must parse as Int32; Ratings is written from
                                 // KeyValuePair<string, int>, so saved files meet this.
