@@ -211,9 +211,9 @@ namespace BriveVik.DataWriter
                             var p = new OleDbParameter("@" + colNames[i], row.ItemArray.GetValue(i));
                             lstOleDbParams.Add(p);
                         }
-                        var command2 = new OleDbCommand("INSERT INTO [" + this.EscapeCaption(this.TableName, true) + "] (" + sbColNames + ") VALUES (" + sbValNames + ")", dbcon);
-                        command2.Parameters.AddRange(lstOleDbParams.ToArray());
-                        int rows = command2.ExecuteNonQuery();
+                        var insertCommand = new OleDbCommand("INSERT INTO [" + this.EscapeCaption(this.TableName, true) + "] (" + sbColNames + ") VALUES (" + sbValNames + ")", dbcon);
+                        insertCommand.Parameters.AddRange(lstOleDbParams.ToArray());
+                        int rows = insertCommand.ExecuteNonQuery();
                         Debug.WriteLine(rows);
                     }
 
@@ -307,9 +307,9 @@ namespace BriveVik.DataWriter
                             var p = new OleDbParameter("@" + colNames[i], row.ItemArray.GetValue(i));
                             lstOleDbParams.Add(p);
                         }
-                        var command2 = new OleDbCommand("INSERT INTO [" + tableName + "] (" + sbColNames + ") VALUES (" + sbValNames + ")", dbcon);
-                        command2.Parameters.AddRange(lstOleDbParams.ToArray());
-                        int rows = command2.ExecuteNonQuery();
+                        var insertCommand = new OleDbCommand("INSERT INTO [" + tableName + "] (" + sbColNames + ") VALUES (" + sbValNames + ")", dbcon);
+                        insertCommand.Parameters.AddRange(lstOleDbParams.ToArray());
+                        int rows = insertCommand.ExecuteNonQuery();
                         Debug.WriteLine(rows);
                     }
 
