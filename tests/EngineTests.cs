@@ -317,9 +317,18 @@ namespace ZenleVex.Tests
             string dumps = Path.Combine(m_Geocoded.Folder, "dump");
             Directory.CreateDirectory(dumps);
             app.Debug.FilePath = dumps;
+            // an address without a city, as a row with a street and nothing else gives it, goes
+            // into both files
+            DataTable noCity = m_Geocoded.Table.Clone();
+            noCity.Rows.Add("5", "Lindenweg", "3", "", "");
+            AddItems(m_Geocoded.Process, noCity);
             var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
             try
             {
+                app.SerializeGeoCoderConflictFile(file);
+                read = new GeoCoderItemCollection();
+                read.DeSerialize(XElement.Load(file));
+                Assert.Empty(Item(read, "5").Address.City.Tokens);
                 app.Debug.CreateDump();
                 // again under a culture whose short date has slashes
                 app.Debug.FilePath = Directory.CreateDirectory(Path.Combine(dumps, "en-US")).FullName;
@@ -330,10 +339,11 @@ namespace ZenleVex.Tests
             {
                 System.Threading.Thread.CurrentThread.CurrentCulture = culture;
                 (app.ImportDataProvider, app.ExportDataProvider) = (null, null);
+                written.Remove(Item(written, "5"));
             }
             Assert.Single(Directory.GetFiles(Path.Combine(dumps, "en-US"), "Dump_ZenleVex_3_*.ltdmp"));
             XElement dump = XElement.Load(Assert.Single(Directory.GetFiles(dumps, "Dump_ZenleVex_3_*.ltdmp")));
-            Assert.Equal(4, dump.Descendants("adress").Count());
+            Assert.Equal(5, dump.Descendants("adress").Count());
             Assert.Equal("HERE (Online)", dump.Descendants("geocoder").Single().Element("caption").Value);
             XElement options = dump.Descendants("options").Single();
             Assert.Equal(("Straße", ""), (options.Element("col_street").Value, options.Element("col_housenumber").Value));

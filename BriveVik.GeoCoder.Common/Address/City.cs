@@ -80,6 +80,7 @@ namespace BriveVik.GeoCoder.Common.Address
         {
             if (string.IsNullOrEmpty(Name))
             {
+                m_Tokens = new string[0];
                 return;
             }
             if (Name.Contains(" "))
